@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LoadSite : MonoBehaviour
+{
+    public void OpenSite(string sitename) => Application.OpenURL(sitename);
+}
