@@ -248,3 +248,22 @@ public class SplashScreen : MonoBehaviour
         }
     }
 }
+
+// Загрузка сцен
+public class SceneManager : MonoBehaviour
+{
+    public void Load(int index)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(index);
+    }
+
+    public void LoadPrevious()
+    {
+        Load(Singleton<Toolbox>.Instance._prevLevel);
+    }
+
+    public void ReloadCurrent()
+    {
+        Load(Application.loadedLevel);
+    }
+}

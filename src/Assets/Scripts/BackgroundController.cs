@@ -292,7 +292,7 @@ public class BackgroundController : MonoBehaviour {
 		_fadeImage.enabled = false;
 	}
 
-	public IEnumerator ShakeScreen(bool vertical){
+	public IEnumerator ShakeScreen(bool vertical = true){
 		for(int i = 0; i < _screenAnimator.Length; i++){
 			_screenAnimator[i].enabled = true;
 		}

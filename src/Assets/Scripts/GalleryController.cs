@@ -539,3 +539,8 @@ public class GalleryController : MonoBehaviour
 	}
 	#endregion
 }
+
+// Выбранные части спрайта (пока не используется)
+public class ChosenParts
+{
+}

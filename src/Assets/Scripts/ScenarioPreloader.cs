@@ -62,7 +62,7 @@ public class ScenarioPreloader : MonoBehaviour
 
         if (Singleton<Toolbox>.Instance.gameState.characters.Values.Count > 0)
         {
-            foreach (var x in Singleton<Toolbox>.Instance.gameState.characters.Values)
+            foreach (string x in Singleton<Toolbox>.Instance.gameState.characters.Values)
                 tempList.Add(x.Split('~'));
             for (var i = 0; i < tempList.Count; i++)
             {
@@ -85,7 +85,7 @@ public class ScenarioPreloader : MonoBehaviour
         tempList.Clear();
         if (Singleton<Toolbox>.Instance.gameState.modeles.Values.Count > 0)
         {
-            foreach (var x in Singleton<Toolbox>.Instance.gameState.modeles.Values)
+            foreach (string x in Singleton<Toolbox>.Instance.gameState.modeles.Values)
                 tempList.Add(x.Split('~'));
             for (var i = 0; i < tempList.Count; i++)
             {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using SetHelper;
+using static SetHelper;
 using System.Collections.Generic;
 
 public class SpriteController : MonoBehaviour
@@ -556,7 +556,7 @@ public class SpriteController : MonoBehaviour
     // если onlyAlpha == true - то идет без удаления и показа
     // если changeEmotion == true - то не происходит очищения массива _showedSprites,
     // чтобы не сломалась отрисовка ранее открытого спрайта при смене выражения лица ( при Dsplay&Dsprte2)
-    public IEnumerator ImageDissolve(float time, int slot, bool show, bool changeEmotion = false, bool onlyAlpha = false, bool isModel = false)
+    public IEnumerator ImageDissolve(float time, int slot, bool show = false, bool changeEmotion = false, bool onlyAlpha = false, bool isModel = false)
     {
         if (isModel)
         {

@@ -580,7 +580,7 @@ public class CharacterPool : Hashtable
 
 public static class StaticFunctions
 {
-    public static Color GetColorWithNewAlpha(Color color, float alpha)
+    public static Color GetColorWithNewAlpha(this Color color, float alpha)
     {
         return new Color(color.r, color.g, color.b, Mathf.Clamp01(alpha));
     }

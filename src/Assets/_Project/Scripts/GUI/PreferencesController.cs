@@ -84,7 +84,7 @@ public class PreferencesController : MonoBehaviour
     public void AmbienceLvl(float value)
     {
         _master.SetFloat("Ambience", value);
-        PlayerPrefs.SetFloat("ambience", value);
+        PlayerPrefs.SetFloat("ambienceLvl", value);
     }
 
     // Установка времени печати текста

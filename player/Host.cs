@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Игра в консоли: ввод кадра, кадры до неподвижного экрана, вывод того, что видно
+public class Host
+{
+    public const float StillSeconds = 5f, MaxSeconds = 600f;
+
+    public List<Selectable> buttons = new List<Selectable>();
+    private Dictionary<string, string> _shown = new Dictionary<string, string>();
+
+    public Host(string persistentDataPath)
+    {
+        Engine.Reset(persistentDataPath);
+        Scenes.Register();
+        Engine.LoadScene(0);
+    }
+
+    // Пустая строка - щелчок (левая кнопка и Return), число - кнопка из списка, слова - клавиши
+    public string Do(string line)
+    {
+        Input.ReleaseAll();
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        KeyCode tap = KeyCode.None;
+        if (words.Length == 0) { Input.ClickMouse(0); tap = KeyCode.Return; }
+        else if (words[0] == "quit") Application.Quit();
+        else if (words[0] == "ctrl") Input.PressKey(KeyCode.LeftControl);
+        else if (words[0] == "tab") tap = KeyCode.Tab;
+        else if (words[0] == "space") tap = KeyCode.Space;
+        else if (words[0] == "right") Input.ClickMouse(1);
+        else if (words[0] == "up") Input.Scroll(0.1f);
+        else if (words[0] == "down") Input.Scroll(-0.1f);
+        else if (int.TryParse(words[0], out int n) && n >= 1 && n <= buttons.Count) Click(buttons[n - 1], words.Length > 1 ? words[1] : null);
+        else return "? an empty line clicks; a number clicks that button; ctrl, tab, space, right, up, down, quit\n";
+        if (tap != KeyCode.None) Input.PressKey(tap);
+        Engine.Frame();
+        if (tap != KeyCode.None) Input.ReleaseKey(tap);
+        return Run();
+    }
+
+    public static void Click(Selectable s, string value = null)
+    {
+        if (s is Button b) b.onClick.Invoke();
+        else if (s is Toggle t) t.isOn = value == null ? !t.isOn : value == "on" || value == "1";
+        else if (s is Slider sl && value != null) sl.value = float.Parse(value, CultureInfo.InvariantCulture);
+    }
+
+    // Кадры, пока экран не замрёт; затем изменившееся и список кнопок
+    public string Run()
+    {
+        float still = 0f, total = 0f;
+        string last = Signature();
+        while (!Engine.quit && still < StillSeconds && total < MaxSeconds)
+        {
+            Engine.Frame();
+            total += Engine.step;
+            string now = Signature();
+            if (now == last) still += Engine.step;
+            else { still = 0f; last = now; }
+        }
+        return Print();
+    }
+
+    public string Print()
+    {
+        var sb = new StringBuilder();
+        if (Engine.quit) return "(the game has quit)\n";
+        Dictionary<string, string> now = Snapshot();
+        foreach (KeyValuePair<string, string> e in now)
+        {
+            string before;
+            if (!_shown.TryGetValue(e.Key, out before) || before != e.Value)
+                sb.Append("  ").Append(e.Key).Append(": ").Append(e.Value.Replace("\n", "\n    ")).Append('\n');
+        }
+        _shown = now;
+        buttons = Clickable();
+        for (int i = 0; i < buttons.Count; i++) sb.Append(i == 0 ? "buttons:" : "").Append(" [").Append(i + 1).Append("] ").Append(Label(buttons[i]));
+        return sb.Append(buttons.Count > 0 ? "\n" : "").Append("> ").ToString();
+    }
+
+    private string Signature()
+    {
+        var sb = new StringBuilder();
+        foreach (KeyValuePair<string, string> e in Snapshot()) sb.Append(e.Key).Append('=').Append(e.Value).Append('\n');
+        return sb.ToString();
+    }
+
+    public static bool Visible(Graphic g) { return g.enabled && g.color.a * g.alpha > 0.01f; }
+
+    // Что видно: тексты, картинки, спрайты, модели и играющие звуки
+    public static Dictionary<string, string> Snapshot()
+    {
+        var shown = new Dictionary<string, string>();
+        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            GameObject go = t.gameObject;
+            string path = Path(t);
+            Text text = go.GetComponent<Text>();
+            if (text != null && Visible(text) && Clean(text.text).Trim().Length > 0) shown[path] = Clean(text.text).Trim();
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null && Visible(image) && go.GetComponent<Selectable>() == null) shown[path] = "[" + image.sprite.name + "]";
+            RawImage raw = go.GetComponent<RawImage>();
+            if (raw != null && Visible(raw)) shown[path] = "[" + go.name + "]";
+            SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.enabled && sprite.sprite != null) shown[Path(t.parent) + "/" + Index(t)] = "[" + go.name + "]";
+            AudioSource audio = go.GetComponent<AudioSource>();
+            if (audio != null && audio.isPlaying && audio.volume > 0f) shown[path + " (sound)"] = audio.clip.name;
+        }
+        return shown;
+    }
+
+    public static List<Selectable> Clickable()
+    {
+        var list = new List<Selectable>();
+        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
+            if (s.enabled && s.interactable && (s.image == null || s.image.raycastTarget)) list.Add(s);
+        return list;
+    }
+
+    public static string Label(Selectable s)
+    {
+        string label = s.name;
+        foreach (Text t in s.GetComponentsInChildren<Text>())
+            if (Clean(t.text).Trim().Length > 0) { label = Clean(t.text).Trim(); break; }
+        if (s is Toggle toggle) label += toggle.isOn ? " (on)" : " (off)";
+        if (s is Slider slider) label += " = " + slider.value.ToString(CultureInfo.InvariantCulture);
+        return label;
+    }
+
+    // Невидимая (ещё не напечатанная) часть текста и теги разметки убираются
+    public static string Clean(string text)
+    {
+        text = Regex.Replace(text, "<color=#[0-9a-fA-F]{6}00>.*?</color>", string.Empty, RegexOptions.Singleline);
+        return Regex.Replace(text, "<[^>]*>", string.Empty);
+    }
+
+    public static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+
+    private static int Index(Transform t)
+    {
+        for (int i = 0; i < t.parent.childCount; i++) if (t.parent.GetChild(i) == t) return i;
+        return -1;
+    }
+}
