@@ -77,6 +77,8 @@ public class Host
             if (!_shown.TryGetValue(e.Key, out before) || before != e.Value)
                 sb.Append("  ").Append(e.Key).Append(": ").Append(e.Value.Replace("\n", "\n    ")).Append('\n');
         }
+        foreach (string gone in _shown.Keys)
+            if (!now.ContainsKey(gone)) sb.Append("  ").Append(gone).Append(": -\n");
         _shown = now;
         buttons = Clickable();
         for (int i = 0; i < buttons.Count; i++) sb.Append(i == 0 ? "buttons:" : "").Append(" [").Append(i + 1).Append("] ").Append(Label(buttons[i]));

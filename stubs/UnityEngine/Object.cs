@@ -104,9 +104,23 @@ namespace UnityEngine
                 if (GetComponent(need.type) == null) AddComponent(need.type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
+            Serialize(c);
             components.Add(c);
             Engine.Added(c);
             return c;
+        }
+
+        // Как сериализатор Unity: сохраняемые списки, массивы и строки скриптов не бывают null
+        private static void Serialize(Component c)
+        {
+            for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, string.Empty);
+                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
         }
 
         public Component GetComponent(Type type)
