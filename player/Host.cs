@@ -110,6 +110,7 @@ public class Host
             if (raw != null && Visible(raw)) shown[path] = "[" + go.name + "]";
             SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null && sprite.enabled && sprite.sprite != null) shown[Path(t.parent) + "/" + Index(t)] = "[" + go.name + "]";
+            if (go.GetComponent<ParticleSystem>() != null) shown[path] = "[effect]";
             AudioSource audio = go.GetComponent<AudioSource>();
             if (audio != null && audio.isPlaying && audio.volume > 0f) shown[path + " (sound)"] = audio.clip.name;
         }
