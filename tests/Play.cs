@@ -35,6 +35,35 @@ public class Play
 
     public static string Text(string path) { return Host.Clean(Find<Text>(path).text); }
 
+    // Новая игра из меню: сцена 2 и первая строка истории
+    public static Play NewGame(string language = "English")
+    {
+        var play = ToMenu(language);
+        play.Press(language == "Russian" ? "Новая игра" : "New game");
+        Assert.Equal("Game", Application.loadedLevelName);
+        return play;
+    }
+
+    // Клавиша на один кадр, затем ещё frames кадров без ввода
+    public static void Tap(KeyCode key, int frames)
+    {
+        Input.PressKey(key);
+        Engine.Frame();
+        Input.ReleaseKey(key);
+        for (int i = 0; i < frames; i++) Engine.Frame();
+    }
+
+    public static string Line() { return Text("Canvas/DialogueBox/Text"); }
+    public static string Name() { return Text("Canvas/DialogueBox/Name"); }
+    public static ScenarioParser Parser() { return Find<ScenarioParser>("_GameController"); }
+
+    // Щелчки, пока не покажется строка с этим текстом
+    public void ClickTo(string text)
+    {
+        for (int i = 0; i < 60 && !Line().Contains(text); i++) Do();
+        Assert.Contains(text, Line());
+    }
+
     // Выбор языка и согласие: игра в главном меню
     public static Play ToMenu(string language = "English")
     {

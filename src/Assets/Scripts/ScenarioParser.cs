@@ -549,7 +549,7 @@ public class ScenarioParser : MonoBehaviour
         {
             var expression = new string[words.Length - 3];
             Array.Copy(words, 3, expression, 0, words.Length - 3);
-            value = BoolMuth(expression);
+            value = _srp.scenarioPreloader.BoolMuth(expression);
         }
         for (var i = 0; i < Singleton<Toolbox>.Instance._boolVar.Length; i++)
         {
@@ -568,80 +568,6 @@ public class ScenarioParser : MonoBehaviour
         }
     }
 
-    // Условие из and, or, not, переменных bool и сравнений по текущим значениям переменных
-    // (ScenarioPreloader.BoolMuth считает его по значениям предсказателя, которые могут быть впереди)
-    private bool BoolMuth(string[] words)
-    {
-        bool result = false;
-        bool andResult = true;
-        bool not = false;
-        for (var i = 0; i < words.Length; i++)
-        {
-            switch (words[i])
-            {
-                case "not":
-                    not = true;
-                    break;
-                case "and":
-                    break;
-                case "or":
-                    result = result || andResult;
-                    andResult = true;
-                    break;
-                default:
-                    bool value;
-                    if (i + 2 < words.Length && words[i + 1] != "and" && words[i + 1] != "or")
-                    {
-                        value = Compare(words[i], words[i + 1], words[i + 2]);
-                        i += 2;
-                    }
-                    else
-                        value = GetBoolVar(words[i]);
-                    andResult = andResult && value != not;
-                    not = false;
-                    break;
-            }
-        }
-        return result || andResult;
-    }
-
-    // Сравнение чисел или строк, как в ScenarioPreloader.Compare
-    private bool Compare(string leftOperand, string operation, string rightOperand)
-    {
-        try
-        {
-            int left = GetIntVar(leftOperand);
-            int right = GetIntVar(rightOperand);
-            switch (operation)
-            {
-                case "==":
-                    return left == right;
-                case ">":
-                    return left > right;
-                case "<":
-                    return left < right;
-                case ">=":
-                    return left >= right;
-                case "<=":
-                    return left <= right;
-                case "!=":
-                    return left != right;
-            }
-            return false;
-        }
-        catch (FormatException)
-        {
-            switch (operation)
-            {
-                case "==":
-                    return GetStringVar(leftOperand) == GetStringVar(rightOperand);
-                case "!=":
-                    return GetStringVar(leftOperand) != GetStringVar(rightOperand);
-            }
-            return false;
-        }
-    }
-
     // Значение переменной int или само число
     private int GetIntVar(string name)
     {
@@ -651,17 +577,6 @@ public class ScenarioParser : MonoBehaviour
                 return Singleton<Toolbox>.Instance._intVar[i].value;
         }
         return Convert.ToInt32(name);
-    }
-
-    // Значение переменной string или само слово
-    private string GetStringVar(string name)
-    {
-        for (var i = 0; i < Singleton<Toolbox>.Instance._strVar.Length; i++)
-        {
-            if (name == Singleton<Toolbox>.Instance._strVar[i].name)
-                return Singleton<Toolbox>.Instance._strVar[i].value;
-        }
-        return name;
     }
 
     private bool IsBoolVar(string name)
