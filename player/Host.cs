@@ -24,7 +24,7 @@ public class Host
     // Пустая строка - щелчок (левая кнопка и Return), число - кнопка из списка, слова - клавиши
     public string Do(string line)
     {
-        Input.ReleaseAll();
+        if (Input.ReleaseAll()) Engine.Frame();
         string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         KeyCode tap = KeyCode.None;
         if (words.Length == 0) { Input.ClickMouse(0); tap = KeyCode.Return; }
@@ -85,11 +85,12 @@ public class Host
         return sb.Append(buttons.Count > 0 ? "\n" : "").Append("> ").ToString();
     }
 
+    // Часы (время играющей мелодии) идут сами: смена одних цифр не мешает экрану замереть
     private string Signature()
     {
         var sb = new StringBuilder();
         foreach (KeyValuePair<string, string> e in Snapshot()) sb.Append(e.Key).Append('=').Append(e.Value).Append('\n');
-        return sb.ToString();
+        return Regex.Replace(sb.ToString(), "[0-9]", "#");
     }
 
     public static bool Visible(Graphic g) { return g.enabled && g.color.a * g.alpha > 0.01f; }

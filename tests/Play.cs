@@ -31,6 +31,14 @@ public class Play
         throw new Exception("no button '" + label + "' in:\n" + screen);
     }
 
+    // Нажатие кнопки, пока зажатые клавиши остаются зажатыми
+    public void Click(string label)
+    {
+        foreach (UnityEngine.UI.Selectable s in host.buttons)
+            if (Host.Label(s).StartsWith(label)) { Host.Click(s); screen = host.Run(); return; }
+        throw new Exception("no button '" + label + "' in:\n" + screen);
+    }
+
     public static T Find<T>(string path) { return GameObject.Find(path).GetComponent<T>(); }
 
     public static string Text(string path) { return Host.Clean(Find<Text>(path).text); }

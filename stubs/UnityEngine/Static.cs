@@ -26,7 +26,8 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; }
         public static string persistentDataPath { get; internal set; }
         public static bool isPlaying { get { return true; } }
-        public static void Quit() { Engine.quit = true; }
+        // Как Unity, при выходе настройки пишутся на диск
+        public static void Quit() { PlayerPrefs.Save(); Engine.quit = true; }
         // Браузера здесь нет: адрес печатается
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
     }
@@ -88,7 +89,12 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
         public static void ReleaseKey(KeyCode key) { if (held.Remove(key)) up.Add(key); }
-        public static void ReleaseAll() { foreach (KeyCode key in new List<KeyCode>(held)) ReleaseKey(key); }
+        public static bool ReleaseAll()
+        {
+            bool any = held.Count > 0;
+            foreach (KeyCode key in new List<KeyCode>(held)) ReleaseKey(key);
+            return any;
+        }
         public static void ClickMouse(int button) { mouseDown.Add(button); }
         public static void Scroll(float value) { scroll = value; }
 

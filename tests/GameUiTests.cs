@@ -1,0 +1,100 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class GameUiTests
+{
+    static string Log() { return Play.Text("Canvas/Log/ScrollView/ContentPanel/Text"); }
+
+    [Fact]
+    public void WheelUpShowsTheLogOfReadLinesAlongTheChoiceAndTheJump()
+    {
+        var play = Play.NewGame();
+        play.ClickTo("Somewhere far away");
+        play.Do();
+        play.Press("Stay in the park");
+        play.Do();
+        play.Do("up");
+        Assert.Contains("Elya\nToo bad. See you, then.", Log());
+        Assert.Contains("Mila\nBut I have to go home now...\nSomewhere far away a bell rings.", Log());
+        Assert.DoesNotContain("Great, let's go!", Log());
+        play.Press("HideLog");
+        Assert.Null(GameObject.Find("Canvas/Log"));
+
+        play.ClickTo("evening is quiet");
+        play.Do("up");
+        Assert.Contains("It was a good day.\nThe sun sets behind the roofs.", Log());
+        Assert.DoesNotContain("Nobody will ever see this line.", Log());
+        play.Do("down");
+        Assert.True(Play.Find<LogPanel>("Canvas/Log").isShowed);
+        Assert.Empty(UnityEngine.Debug.errors);
+    }
+
+    [Fact]
+    public void RightClickShowsTheIngameMenuSavesStateAndHidesIt()
+    {
+        var play = Play.NewGame();
+        play.Do();
+        play.Do();
+        play.Do("right");
+        var menu = Play.Find<IngameMenuController>("Canvas/IngameMenu");
+        Assert.True(menu.isShowed);
+        Assert.False(Play.Find<DialogueBoxController>("Canvas/DialogueBox").dialogueBoxIsVisible);
+        Assert.Equal("7|53|60|19|", PlayerPrefs.GetString("LMRplacestext/day1_"));
+        Assert.StartsWith("t", PlayerPrefs.GetString("saveLMR_bgList"));
+
+        string[] state = Singleton<Toolbox>.Instance.gameState.GetState();
+        Assert.Equal("text/day1_", state[1]);
+        Assert.Equal("bg park", state[2]);
+        Assert.Equal("7", state[3]);
+        Assert.Equal("morning", state[4]);
+        Assert.Equal("show~el~normal~at~left", state[6]);
+        Assert.NotEmpty(System.Convert.FromBase64String(state[8]));
+
+        play.Do("right");
+        Assert.False(menu.isShowed);
+        Assert.Null(GameObject.Find("Canvas/IngameMenu"));
+        Assert.True(Play.Find<DialogueBoxController>("Canvas/DialogueBox").dialogueBoxIsVisible);
+        Assert.Contains("MouseClick", play.screen);
+        Assert.Empty(UnityEngine.Debug.errors);
+    }
+
+    [Fact]
+    public void SkipRunsThroughReadLinesTabTogglesAutoClicksSpaceHidesTheBox()
+    {
+        var play = Play.NewGame();
+        play.ClickTo("Somewhere far away");
+        play.Do();
+        play.Press("Stay in the park");
+        play.ClickTo("The morning of the second day");
+
+        // Новый запуск: прочитанное до меню пропускается, невыбранная ветка - нет
+        play.Start();
+        play.Press("New game");
+        play.Do("tab");
+        Assert.Equal(10f, Time.timeScale);
+        Assert.Contains("Go to the lake with Elya", play.screen);
+        play.Do("tab");
+        Assert.Equal(1f, Time.timeScale);
+        play.Do("ctrl");
+        Assert.Equal(10f, Time.timeScale);
+        play.Click("Go to the lake");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal("Great, let's go!", Play.Line());
+
+        play.Do("space");
+        Assert.False(Play.Find<DialogueBoxController>("Canvas/DialogueBox").dialogueBoxIsVisible);
+        Assert.NotNull(GameObject.Find("HideModeOff"));
+        play.Do("space");
+        Assert.True(Play.Find<DialogueBoxController>("Canvas/DialogueBox").dialogueBoxIsVisible);
+
+        // Автоматический режим щёлкает сам через autoSpeed секунд
+        PlayerPrefs.SetInt("autoMode", 1);
+        PlayerPrefs.SetFloat("autoSpeed", 1f);
+        PlayerPrefs.Save();
+        play.Start();
+        play.Press("New game");
+        Assert.Contains("Go to the lake with Elya", play.screen);
+        Assert.Empty(UnityEngine.Debug.errors);
+    }
+}
