@@ -8,7 +8,6 @@
 
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 
 namespace live2d
@@ -21,18 +20,11 @@ namespace live2d
         public static Live2DModelUnity loadModel(byte[] buf)
         {
             Live2DModelUnity model = new Live2DModelUnity();
-            StreamReader reader = new StreamReader(new MemoryStream(buf));
-            string line;
-            while ((line = reader.ReadLine()) != null)
+            foreach (KeyValuePair<string, string> entry in Entries.Read(buf))
             {
-                line = line.Trim();
-                int eq = line.IndexOf('=');
-                if (line.Length == 0 || line[0] == '#' || eq < 0) continue;
-
-                string name = line.Substring(0, eq).Trim();
-                float value = float.Parse(line.Substring(eq + 1).Trim(), CultureInfo.InvariantCulture);
-                if (name == "$canvas") model._canvasWidth = value;
-                else model._params[name] = value;
+                float value = float.Parse(entry.Value, CultureInfo.InvariantCulture);
+                if (entry.Key == "$canvas") model._canvasWidth = value;
+                else model._params[entry.Key] = value;
             }
             return model;
         }

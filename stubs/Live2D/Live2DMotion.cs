@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 
 namespace live2d
 {
@@ -21,27 +20,19 @@ namespace live2d
         public static Live2DMotion loadMotion(byte[] buf)
         {
             Live2DMotion motion = new Live2DMotion();
-            StreamReader reader = new StreamReader(new MemoryStream(buf));
-            string line;
-            while ((line = reader.ReadLine()) != null)
+            foreach (KeyValuePair<string, string> entry in Entries.Read(buf))
             {
-                line = line.Trim();
-                int eq = line.IndexOf('=');
-                if (line.Length == 0 || line[0] == '#' || eq < 0) continue;
-
-                string name = line.Substring(0, eq).Trim();
-                string text = line.Substring(eq + 1).Trim();
-                if (name == "$fps")
+                if (entry.Key == "$fps")
                 {
-                    motion.fps = float.Parse(text, CultureInfo.InvariantCulture);
+                    motion.fps = float.Parse(entry.Value, CultureInfo.InvariantCulture);
                 }
-                else if (name[0] != '$')
+                else if (entry.Key[0] != '$')
                 {
-                    string[] parts = text.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] parts = entry.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     float[] frames = new float[parts.Length];
                     for (int i = 0; i < parts.Length; i++)
                         frames[i] = float.Parse(parts[i].Trim(), CultureInfo.InvariantCulture);
-                    motion.values[name] = frames;
+                    motion.values[entry.Key] = frames;
                     if (frames.Length > motion.frameCount) motion.frameCount = frames.Length;
                 }
             }

@@ -495,16 +495,21 @@ public class GalleryController : MonoBehaviour
 		List<string> words = new List<string>();
 		for (int i = 0; i < _openedSprite.Length; i++)
 		{
-			if (_openedSprite[i])
+			if (_openedSprite[i] && wordNum < _spriteList[i].Length)
 			{
-				if (words.Count == 0 || _spriteList[i][0] != words[words.Count - 1])
+				if (words.Count == 0 || _spriteList[i][wordNum] != words[words.Count - 1])
 				{
-					for (int j = 0; j <= wordNum; j++)
+					bool fits = true;
+					for (int j = 0; j < wordNum; j++)
 					{
-						if (wordNum == 0 || (_spriteList[i][j] != null && _spriteList[i][j] == _spriteParts[j]))
+						if (_spriteList[i][j] != _spriteParts[j])
 						{
-							words.Add(_spriteList[i][wordNum]);
+							fits = false;
 						}
+					}
+					if (fits)
+					{
+						words.Add(_spriteList[i][wordNum]);
 					}
 				}
 			}

@@ -125,6 +125,7 @@ public class PopUpSprite : MonoBehaviour
     {
         _activeVariant = _language.getString("base");
         transform.GetChild(1).GetComponent<Text>().text = _language.getString("base");
+        _variants.Clear();
         for (int i = 0; i < variants.Count; i++)
         {
             _variants.Add(_language.getString(variants[i]));

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    // Сцена 3: ползунки и переключатели, которые ищет PreferencesController, и поп-апы языка и размера шрифта
+    static void Preferences()
+    {
+        GameObject scenes = Obj("SceneManager");
+        scenes.AddComponent<SceneManager>();
+        scenes.AddComponent<MouseReturn>();
+        Transform canvas = Obj("Canvas").AddComponent<Canvas>().transform;
+
+        PreferencesController prefs = Obj("Preferences").AddComponent<PreferencesController>();
+        prefs._master = mixer;
+        Slide("MusicSlider", canvas, prefs.MusicLvl, prefs);
+        Slide("SoundSlider", canvas, prefs.SfxLvl, prefs);
+        Slide("AmbienceSlider", canvas, prefs.AmbienceLvl, prefs);
+        Slide("TextSpeedSlider", canvas, prefs.TextSpeed, prefs);
+        Slide("TimeTransitionSlider", canvas, prefs.TimeTransitionSlider, prefs);
+        Tgl("AutoTransition", canvas, string.Empty, prefs.AutoTransition).onValueChanged.AddListener(on => prefs.SavePreferences());
+        Tgl("ShowAchivments", canvas, string.Empty, prefs.ShowAchivment).onValueChanged.AddListener(on => prefs.SavePreferences());
+        Radio("SkipModeToggle", canvas, "SkipRead", "SkipAll", () => { prefs.ChangeSkipMode(); prefs.SavePreferences(); });
+        Radio("WindowModeToggle", canvas, "Windowed", "FullScreen", prefs.ChangeWindowMode);
+
+        // Прозрачная кнопка под открытым списком закрывает его; PopUp добавляются после неё
+        Button close = Btn("PopUpClose", canvas, null, null);
+        close.image.color = new Color(1, 1, 1, 0);
+        PopUpClose popUpClose = close.gameObject.AddComponent<PopUpClose>();
+        close.onClick.AddListener(popUpClose.SetPopUp);
+        PopUpMenu(canvas, "Language", "language", "Russian", "English");
+        PopUpMenu(canvas, "FontSize", "fontSize", "normal", "large", "giant");
+    }
+
+    static Slider Slide(string name, Transform parent, UnityAction<float> onValueChanged, PreferencesController prefs)
+    {
+        Slider slider = Add<Slider>(name, parent);
+        slider.onValueChanged.AddListener(onValueChanged);
+        slider.onValueChanged.AddListener(value => prefs.SavePreferences());
+        return slider;
+    }
+
+    // Два переключателя в ToggleGroup: включённый выключает другой, выключить оба нельзя
+    static void Radio(string name, Transform parent, string off, string on, UnityAction onChange)
+    {
+        Transform group = Obj(name, parent).transform;
+        Toggle[] pair = { Tgl(off, group, string.Empty, null), Tgl(on, group, string.Empty, null) };
+        for (int i = 0; i < pair.Length; i++)
+        {
+            Toggle self = pair[i], other = pair[1 - i];
+            self.onValueChanged.AddListener(value =>
+            {
+                if (value) other.isOn = false;
+                else if (!other.isOn) self.isOn = true;
+                onChange();
+            });
+        }
+    }
+
+    // Поп-ап: кнопка, стрелка (ребёнок 0), выбранный вариант (ребёнок 1), поле для списка; надписи из text/gui/popUp/<name>.xml
+    static void PopUpMenu(Transform parent, string name, string parametr, params string[] values)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<Image>();
+        Button button = go.AddComponent<Button>();
+        Add<Image>("Arrow", go.transform);
+        Label("Text", go.transform);
+        Transform field = Obj("Field", go.transform).transform;
+        PopUp popUp = go.AddComponent<PopUp>();
+        button.onClick.AddListener(popUp.OpenDrop);
+
+        GameObject row = Obj("Row");
+        row.AddComponent<Image>();
+        row.AddComponent<Button>();
+        Add<Image>("Mark", row.transform);
+        Label("Text", row.transform);
+
+        Set(popUp, "_parametr", parametr);
+        Set(popUp, "_variants", new List<string>(values));
+        Set(popUp, "_variantsvalues", new List<string>(values));
+        Set(popUp, "_drop", Engine.Prefab(Add<Image>("Drop", null).gameObject));
+        Set(popUp, "_rowUI", Engine.Prefab(row));
+        Set(popUp, "_endDrop", Engine.Prefab(Add<Image>("EndDrop", null).gameObject));
+        Set(popUp, "_field", (RectTransform)field);
+    }
+}
