@@ -73,7 +73,10 @@ public static partial class Scenes
         // Спрайты: персонаж, поза, одежда, эмоция - каждый поп-ап в своей панели
         GameObject sprites = Obj("Sprites", canvas);
         foreach (string part in new[] { "Character", "Body", "Clothes", "Emotion" })
-            SpritePopUp(Obj(part, sprites.transform).transform, "PopUp" + part);
+        {
+            PopUpSprite popUp = PopUpObject<PopUpSprite>(Obj(part, sprites.transform).transform, "PopUp" + part);
+            popUp.GetComponent<Button>().onClick.AddListener(popUp.OpenDrop);
+        }
 
         // На весь экран: подложка-кнопка закрывает, картинка - второй Image
         Button fullScreen = Btn("FullScreenBG", canvas, null, () => gallery.HideFullScreenImage());
@@ -102,30 +105,5 @@ public static partial class Scenes
         Label("Title", go.transform);
         Add<Image>("Highlight", go.transform).gameObject.SetActive(false);
         return button;
-    }
-
-    // Поп-ап спрайта: кнопка, стрелка (ребёнок 0), выбранный вариант (ребёнок 1), поле для списка;
-    // надписи из text/gui/popUp/<name>.xml
-    static void SpritePopUp(Transform parent, string name)
-    {
-        GameObject go = Obj(name, parent);
-        go.AddComponent<Image>();
-        Button button = go.AddComponent<Button>();
-        Add<Image>("Arrow", go.transform);
-        Label("Text", go.transform);
-        Transform field = Obj("Field", go.transform).transform;
-        PopUpSprite popUp = go.AddComponent<PopUpSprite>();
-        button.onClick.AddListener(popUp.OpenDrop);
-
-        GameObject row = Obj("Row");
-        row.AddComponent<Image>();
-        row.AddComponent<Button>();
-        Add<Image>("Mark", row.transform);
-        Label("Text", row.transform);
-
-        Set(popUp, "_drop", Engine.Prefab(Add<Image>("Drop", null).gameObject));
-        Set(popUp, "_rowUI", Engine.Prefab(row));
-        Set(popUp, "_endDrop", Engine.Prefab(Add<Image>("EndDrop", null).gameObject));
-        Set(popUp, "_field", (RectTransform)field);
     }
 }

@@ -59,30 +59,12 @@ public static partial class Scenes
         }
     }
 
-    // Поп-ап: кнопка, стрелка (ребёнок 0), выбранный вариант (ребёнок 1), поле для списка; надписи из text/gui/popUp/<name>.xml
     static void PopUpMenu(Transform parent, string name, string parametr, params string[] values)
     {
-        GameObject go = Obj(name, parent);
-        go.AddComponent<Image>();
-        Button button = go.AddComponent<Button>();
-        Add<Image>("Arrow", go.transform);
-        Label("Text", go.transform);
-        Transform field = Obj("Field", go.transform).transform;
-        PopUp popUp = go.AddComponent<PopUp>();
-        button.onClick.AddListener(popUp.OpenDrop);
-
-        GameObject row = Obj("Row");
-        row.AddComponent<Image>();
-        row.AddComponent<Button>();
-        Add<Image>("Mark", row.transform);
-        Label("Text", row.transform);
-
+        PopUp popUp = PopUpObject<PopUp>(parent, name);
+        popUp.GetComponent<Button>().onClick.AddListener(popUp.OpenDrop);
         Set(popUp, "_parametr", parametr);
         Set(popUp, "_variants", new List<string>(values));
         Set(popUp, "_variantsvalues", new List<string>(values));
-        Set(popUp, "_drop", Engine.Prefab(Add<Image>("Drop", null).gameObject));
-        Set(popUp, "_rowUI", Engine.Prefab(row));
-        Set(popUp, "_endDrop", Engine.Prefab(Add<Image>("EndDrop", null).gameObject));
-        Set(popUp, "_field", (RectTransform)field);
     }
 }
