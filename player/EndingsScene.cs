@@ -7,10 +7,7 @@ public static partial class Scenes
     // Сцена 5: список концовок, полученные и нет, из данных сцены
     static void Endings()
     {
-        GameObject scenes = Obj("SceneManager");
-        scenes.AddComponent<SceneManager>();
-        scenes.AddComponent<MouseReturn>();
-        Transform canvas = Obj("Canvas").AddComponent<Canvas>().transform;
+        Transform canvas = MenuScene().transform;
         Transform field = Obj("Field", canvas).transform;
 
         EndingsControllerTwo endings = Obj("Endings").AddComponent<EndingsControllerTwo>();

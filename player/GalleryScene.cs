@@ -7,10 +7,7 @@ public static partial class Scenes
     // после поп-апов: его Awake прячет их панель
     static void Gallery()
     {
-        GameObject scenes = Obj("SceneManager");
-        scenes.AddComponent<SceneManager>();
-        scenes.AddComponent<MouseReturn>();
-        Transform canvas = Obj("Canvas").AddComponent<Canvas>().transform;
+        Transform canvas = MenuScene().transform;
         GalleryController gallery = null;
 
         // Вкладки в порядке подменю: 0 музыка, 1 задники, 2 CG, 3 спрайты

@@ -6,10 +6,7 @@ public static partial class Scenes
     // Сцена 7: модель Live2D mi_stand с текстурой и движениями, кнопка запускает первое движение
     static void Model()
     {
-        GameObject scenes = Obj("SceneManager");
-        scenes.AddComponent<SceneManager>();
-        scenes.AddComponent<MouseReturn>();
-        Transform canvas = Obj("Canvas").AddComponent<Canvas>().transform;
+        Transform canvas = MenuScene().transform;
 
         const string path = "images/live2d/mi/mi_stand/";
         SimpleModel model = Obj("Model").AddComponent<SimpleModel>();

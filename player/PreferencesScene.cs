@@ -8,10 +8,7 @@ public static partial class Scenes
     // Сцена 3: ползунки и переключатели, которые ищет PreferencesController, и поп-апы языка и размера шрифта
     static void Preferences()
     {
-        GameObject scenes = Obj("SceneManager");
-        scenes.AddComponent<SceneManager>();
-        scenes.AddComponent<MouseReturn>();
-        Transform canvas = Obj("Canvas").AddComponent<Canvas>().transform;
+        Transform canvas = MenuScene().transform;
 
         PreferencesController prefs = Obj("Preferences").AddComponent<PreferencesController>();
         prefs._master = mixer;

@@ -6,10 +6,7 @@ public static partial class Scenes
     // Сцена 6: прототип с текстом, фоном и звуком по кнопкам
     static void Prototype()
     {
-        GameObject scenes = Obj("SceneManager");
-        scenes.AddComponent<SceneManager>();
-        scenes.AddComponent<MouseReturn>();
-        Canvas canvas = Obj("Canvas").AddComponent<Canvas>();
+        Canvas canvas = MenuScene();
 
         GameManager game = Obj("GameManager").AddComponent<GameManager>();
         game._canvas = canvas;
