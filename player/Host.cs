@@ -143,9 +143,14 @@ public class Host
         return Regex.Replace(text, "<[^>]*>", string.Empty);
     }
 
+    // Путь по именам; одноимённые соседи различаются номером
     public static string Path(Transform t)
     {
-        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+        if (t.parent == null) return t.name;
+        int same = 0, index = 0;
+        for (int i = 0; i < t.parent.childCount; i++)
+            if (t.parent.GetChild(i).name == t.name) { if (t.parent.GetChild(i) == t) index = same; same++; }
+        return Path(t.parent) + "/" + t.name + (same > 1 ? "#" + index : "");
     }
 
     private static int Index(Transform t)
