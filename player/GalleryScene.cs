@@ -16,7 +16,7 @@ public static partial class Scenes
         for (int i = 0; i < tabNames.Length; i++)
         {
             int submenu = i;
-            Tgl(tabNames[i], tabs, string.Empty, on => { if (on) gallery.ChangeSubmenu(submenu); });
+            Tab(tabNames[i], tabs, () => gallery.ChangeSubmenu(submenu));
         }
 
         // Картинки: ребёнок 1 - двенадцать рамок, в рамке картинка; кнопка в картинке видна, только когда та открыта
