@@ -106,10 +106,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static readonly List<string> errors = new List<string>();
-        public static bool echo;
-
-        public static void Log(object message) { if (echo) Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { if (echo) Console.Error.WriteLine("warning: " + message); }
+        public static void Log(object message) { }
+        public static void LogWarning(object message) { }
         public static void LogError(object message)
         {
             errors.Add(message.ToString());
