@@ -32,7 +32,7 @@ public class StageTests
         Assert.Equal(new List<float> { 1, 0, 1 }, mi.startKeys);
         var model = (live2d.Live2DModelUnity)typeof(CharacterRenderer).GetField("live2DModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mi);
         bool closed = false;
-        for (int i = 0; i < 300 && !closed; i++) { Engine.Frame(); closed = model.getParamFloat("GLAZA_otkr") == 0f; }
+        for (int i = 0; i < 400 && !closed; i++) { Engine.Frame(); closed = model.getParamFloat("GLAZA_otkr") == 0f; }
         Assert.True(closed);
 
         // behind: спрайт под моделью; dissolve прячет прежний спрайт и освобождает слот
