@@ -10,9 +10,7 @@ public class GameUiTests
     public void WheelUpShowsTheLogOfReadLinesAlongTheChoiceAndTheJump()
     {
         var play = Play.NewGame();
-        play.ClickTo("Somewhere far away");
-        play.Do();
-        play.Press("Stay in the park");
+        play.Choose("Stay in the park");
         play.Do();
         play.Do("up");
         Assert.Contains("Elya\nToo bad. See you, then.", Log());
@@ -63,9 +61,7 @@ public class GameUiTests
     public void SkipRunsThroughReadLinesTabTogglesAutoClicksSpaceHidesTheBox()
     {
         var play = Play.NewGame();
-        play.ClickTo("Somewhere far away");
-        play.Do();
-        play.Press("Stay in the park");
+        play.Choose("Stay in the park");
         play.ClickTo("The morning of the second day");
 
         // Новый запуск: прочитанное до меню пропускается, невыбранная ветка - нет

@@ -72,6 +72,14 @@ public class Play
         Assert.Contains(text, Line());
     }
 
+    // Щелчки до меню выбора в истории и выбор варианта
+    public void Choose(string choice)
+    {
+        ClickTo("Somewhere far away");
+        Do();
+        Press(choice);
+    }
+
     // Выбор языка и согласие: игра в главном меню
     public static Play ToMenu(string language = "English")
     {

@@ -72,9 +72,7 @@ public class StageTests
         Assert.True(Play.Find<SpriteCreator>("Sprites").spriteRendererPool[0].enabled);
         Assert.Equal("bg park", Singleton<Toolbox>.Instance.gameState.background);
 
-        play.ClickTo("Somewhere far away");
-        play.Do();
-        play.Press("Go to the lake");
+        play.Choose("Go to the lake");
         play.Do();
         Assert.Equal("lake_evening", Play.Find<Image>("BackgroundUI/Background").sprite.name);
         Assert.False(Play.Find<Image>("Canvas/FadeImage").enabled);

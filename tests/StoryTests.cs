@@ -29,9 +29,7 @@ public class StoryTests
         Assert.DoesNotContain("Canvas/DialogueBox/Name", Host.Snapshot().Keys);
 
         // NVL: строки копятся в окне, ADV: одна строка с именем
-        play.ClickTo("Somewhere far away");
-        play.Do();
-        play.Press("Go to the lake");
+        play.Choose("Go to the lake");
         play.ClickTo("The sun sets");
         play.Do();
         Assert.Equal("The sun sets behind the roofs.\nThe evening is quiet and warm.", Play.Line());
@@ -93,9 +91,7 @@ public class StoryTests
     public void TheLakeChoiceTakesItsBranchAndPassesOverTheOther()
     {
         var play = Play.NewGame();
-        play.ClickTo("Somewhere far away");
-        play.Do();
-        play.Press("Go to the lake");
+        play.Choose("Go to the lake");
         Assert.Equal("Great, let's go!", Play.Line());
         play.Do();
         Assert.Equal("We sat by the water for a long time.", Play.Line());
