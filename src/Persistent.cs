@@ -32,7 +32,7 @@ public class Persistent : MonoBehaviour
 
     private void Awake()
     {
-        unlockedAchievements = new List<string>();
+        unlockedAchievements = new List<string>(PlayerPrefs.GetString("achievements").Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries));
         dayTime = PlayerPrefs.GetInt("dayTime", -1);
         spriteTime = PlayerPrefs.GetInt("spriteTime", -1);
         language = PlayerPrefs.GetString("language");

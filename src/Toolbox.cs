@@ -66,6 +66,7 @@ public class Toolbox : Singleton<Toolbox>
 
     public void NewGame()
     {
+        gameState.ResetState();
         LoadScenario("text/day1_");
 
         _intVar = SetHelper.IntVarArr(_variablesFile);
@@ -92,6 +93,7 @@ public class Toolbox : Singleton<Toolbox>
             _currLevel = Application.loadedLevel;
         }
 
+        _music.volume = 1f;
         if (_currLevel == 2 || _currLevel == 4 || _currLevel == 9)
         {
             if (_music.isPlaying)

@@ -54,6 +54,50 @@ public class GameUiTests
         Assert.Null(GameObject.Find("Canvas/IngameMenu"));
         Assert.True(Play.Find<DialogueBoxController>("Canvas/DialogueBox").dialogueBoxIsVisible);
         Assert.Contains("MouseClick", play.screen);
+
+        // Главное меню: снова его музыка; новая игра - с первой строки
+        play.Do("right");
+        play.Press("Main menu");
+        Assert.Equal(1f, GameObject.Find("(singleton) Toolbox").GetComponent<AudioSource>().volume);
+        play.Press("New game");
+        Assert.Equal("Summer morning. The park is almost empty.", Play.Line());
+        Assert.Empty(UnityEngine.Debug.errors);
+    }
+
+    // Через настройки и обратно: история идёт с записанной строки
+    static void ToPreferencesAndBack(Play play)
+    {
+        play.Do("right");
+        play.Press("Preferences");
+        Assert.Equal("Preferences", Application.loadedLevelName);
+        play.Do("right");
+    }
+
+    [Fact]
+    public void ComingBackFromPreferencesPutsTheStageBack()
+    {
+        var play = Play.NewGame();
+        play.ClickTo("And I'm Elya");
+        ToPreferencesAndBack(play);
+        Assert.Equal("And I'm Elya. Mila and I are neighbours.", Play.Line());
+        Assert.Equal("park", Play.Find<Image>("BackgroundUI/Background").sprite.name);
+        SpriteCreator creator = Play.Find<SpriteCreator>("Sprites");
+        Assert.True(creator.spriteRendererPool[(int)creator.characterPool["el smile left normal"]].enabled);
+        Assert.Equal("mi normal right normal", creator.modelRendererImagePool[0].name);
+        Assert.True(creator.modelRendererImagePool[0].enabled);
+        play.Do();
+        Assert.Equal("But I have to go home now...", Play.Line());
+
+        // Анимированный фон и эффекты; выключаются они как обычно
+        play.Choose("Go to the lake");
+        play.ClickTo("The sun sets");
+        ToPreferencesAndBack(play);
+        Assert.NotNull(GameObject.Find("Effects/BG").GetComponent<AnimBg>());
+        Assert.NotNull(GameObject.Find("Effects/stars"));
+        Assert.NotNull(GameObject.Find("Effects/fireflies"));
+        play.ClickTo("My eyes close");
+        Assert.Null(GameObject.Find("Effects/stars"));
+        Assert.Null(GameObject.Find("Effects/fireflies"));
         Assert.Empty(UnityEngine.Debug.errors);
     }
 

@@ -92,7 +92,12 @@ public class StageTests
     [Fact]
     public void SoundEffectsNotesBlinkAchievementsAndDayTime()
     {
-        var play = Play.NewGame();
+        // Достижение прошлого запуска остаётся
+        var play = Play.ToMenu();
+        PlayerPrefs.SetString("achievements", "met_el ");
+        PlayerPrefs.Save();
+        play.Start();
+        play.Press("New game");
         Assert.Equal("morning", Play.Find<AudioSource>("Sound/Music").clip.name);
         Assert.True(Singleton<Toolbox>.Instance.collectionOpen._closedMusic[1]);
         Sprite dayBox = Play.Find<Image>("Canvas/DialogueBox").sprite;
@@ -119,7 +124,7 @@ public class StageTests
         Assert.Equal("blink_down", Play.Find<Animator>("Blink/Down").state);
 
         play.Do();
-        Assert.Equal("first_day ", PlayerPrefs.GetString("achievements"));
+        Assert.Equal("met_el first_day ", PlayerPrefs.GetString("achievements"));
         Assert.Equal("first_day", Play.Find<Text>("Canvas/achievement/Text").text);
         Assert.Equal("unblink_up", Play.Find<BlinkController>("Blink").down.GetComponent<Animator>().state);
         Assert.Empty(UnityEngine.Debug.errors);

@@ -226,9 +226,7 @@ public class ScenarioParser : MonoBehaviour
                 }
                 else
                 {
-                    GameObject effect = Instantiate(Resources.Load("effects/" + words[1])) as GameObject;
-                    effect.name = words[1];
-                    effect.transform.SetParent(_effects);
+                    AddEffect(words[1]);
                     Singleton<Toolbox>.Instance.gameState.effects.Add(words[1]);
                 }
                 NextLine();
@@ -316,6 +314,54 @@ public class ScenarioParser : MonoBehaviour
                     NextLine();
                 break;
         }
+    }
+
+    // Эффект из префаба под Effects
+    private void AddEffect(string name)
+    {
+        GameObject effect = Instantiate(Resources.Load("effects/" + name)) as GameObject;
+        effect.name = name;
+        effect.transform.SetParent(_effects);
+    }
+
+    // Игра, начатая с записанной строки: фон, звуки, эффекты, спрайты и модели из GameState, без переходов
+    public IEnumerator RestoreState()
+    {
+        GameState state = Singleton<Toolbox>.Instance.gameState;
+        if (state.currentLine < 0)
+            yield break;
+
+        // Временный фон уже занят предсказателем, поэтому фон ставим сразу
+        string[] background = state.background.Split(' ');
+        if (background[0] == "animbg")
+        {
+            GameObject anim = Instantiate(Resources.Load("effects/animbg/" + background[1])) as GameObject;
+            anim.name = "BG";
+            anim.transform.SetParent(_effects);
+            anim.transform.position = new Vector3(0, 50, 7);
+            _srp.backgroundController._background.gameObject.SetActive(false);
+            _srp.backgroundController._backgroundAnim.gameObject.SetActive(true);
+            _srp.backgroundController.isAnim = true;
+        }
+        else if (background[0] != "null")
+            _srp.backgroundController._background.sprite = Resources.Load("images/" + (background.Length > 1 ? background[0] + "/" + background[1] : "bg/" + background[0]), typeof(Sprite)) as Sprite;
+
+        if (state.music != "null")
+            _srp.soundController.PlayMusic(state.music);
+        if (state.ambience != "null")
+            _srp.soundController.PlayAmbience(state.ambience);
+        foreach (string effect in state.effects)
+            AddEffect(effect);
+
+        // Записанные спрайты и модели предсказатель загружает первыми
+        var toShow = new List<string[]>();
+        foreach (string s in state.characters.Values)
+            toShow.Add(s.Split('~'));
+        foreach (string s in state.modeles.Values)
+            toShow.Add(s.Split('~'));
+        while (_srp.spriteCreator.creating)
+            yield return null;
+        yield return StartCoroutine(_srp.spriteController.Show(toShow, true));
     }
 
     // Смена фона: scene [bg|cg|animbg] <name> [with <effect>]

@@ -124,6 +124,7 @@ public class MainGameScript : MonoBehaviour
     IEnumerator GameController()
     {
         yield return StartCoroutine(_srp.scenarioPreloader.StartPredictor(_srp.scenarioParser.currentLine));
+        yield return StartCoroutine(_srp.scenarioParser.RestoreState());
         while (true)
         {
             while (_srp.variablesPool.waitingForClick == true || _srp.variablesPool.waitingForProcess == true || _srp.variablesPool.typing == true)
