@@ -89,10 +89,10 @@ public static partial class Scenes
         GameObject blink = Obj("Blink");
         BlinkController blinkController = blink.AddComponent<BlinkController>();
         blinkController.down = Obj("Down", blink.transform);
-        blinkController.down.AddComponent<Image>();
+        blinkController.down.AddComponent<Image>().sprite = Art("blink_down");
         blinkController.down.AddComponent<Animator>();
         blinkController.up = Obj("Up", blink.transform);
-        blinkController.up.AddComponent<Image>();
+        blinkController.up.AddComponent<Image>().sprite = Art("blink_up");
         blinkController.up.AddComponent<Animator>();
 
         GameObject sound = Obj("Sound");

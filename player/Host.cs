@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -54,19 +55,24 @@ public class Host
     public string Run()
     {
         float still = 0f, total = 0f;
-        string last = Signature();
+        string last = Signature(Snapshot());
+        var seen = new Dictionary<string, string>();
         while (!Engine.quit && still < StillSeconds && total < MaxSeconds)
         {
             Engine.Frame();
             total += Engine.step;
-            string now = Signature();
+            Dictionary<string, string> shown = Snapshot();
+            foreach (KeyValuePair<string, string> e in shown)
+                if (!_shown.ContainsKey(e.Key)) seen[e.Key] = e.Value;
+            string now = Signature(shown);
             if (now == last) still += Engine.step;
             else { still = 0f; last = now; }
         }
-        return Print();
+        return Print(seen);
     }
 
-    public string Print()
+    // seen - то, что появлялось между вводами; пропавшее к концу печатается один раз
+    public string Print(Dictionary<string, string> seen)
     {
         var sb = new StringBuilder();
         if (Engine.quit) return "(the game has quit)\n";
@@ -77,6 +83,10 @@ public class Host
             if (!_shown.TryGetValue(e.Key, out before) || before != e.Value)
                 sb.Append("  ").Append(e.Key).Append(": ").Append(e.Value.Replace("\n", "\n    ")).Append('\n');
         }
+        foreach (KeyValuePair<string, string> e in seen)
+            if (!now.ContainsKey(e.Key))
+                sb.Append("  ").Append(e.Key).Append(": ").Append(e.Value.Replace("\n", "\n    "))
+                  .Append(e.Key.EndsWith(")") ? " (played, then gone)\n" : " (shown, then gone)\n");
         foreach (string gone in _shown.Keys)
             if (!now.ContainsKey(gone)) sb.Append("  ").Append(gone).Append(": -\n");
         _shown = now;
@@ -86,10 +96,10 @@ public class Host
     }
 
     // Часы (время играющей мелодии) идут сами: смена одних цифр не мешает экрану замереть
-    private string Signature()
+    private static string Signature(Dictionary<string, string> shown)
     {
         var sb = new StringBuilder();
-        foreach (KeyValuePair<string, string> e in Snapshot()) sb.Append(e.Key).Append('=').Append(e.Value).Append('\n');
+        foreach (KeyValuePair<string, string> e in shown) sb.Append(e.Key).Append('=').Append(e.Value).Append('\n');
         return Regex.Replace(sb.ToString(), "[0-9]", "#");
     }
 
@@ -114,6 +124,14 @@ public class Host
             if (go.GetComponent<ParticleSystem>() != null) shown[path] = "[effect]";
             AudioSource audio = go.GetComponent<AudioSource>();
             if (audio != null && audio.isPlaying && audio.volume > 0f) shown[path + " (sound)"] = audio.clip.name;
+            // Модель Live2D рисуется каждый кадр, пока загружена; движение - его параметры
+            SimpleModel model = go.GetComponent<SimpleModel>();
+            if (model != null && model.enabled && Field(model, "live2DModel") != null)
+            {
+                shown[path] = "[" + model.mocFile.name + "]";
+                var motion = (live2d.MotionQueueManager)Field(model, "motionBody");
+                if (!motion.isFinished()) shown[path + " (motion)"] = string.Join(" ", motion.parameters);
+            }
         }
         return shown;
     }
@@ -151,6 +169,11 @@ public class Host
         for (int i = 0; i < t.parent.childCount; i++)
             if (t.parent.GetChild(i).name == t.name) { if (t.parent.GetChild(i) == t) index = same; same++; }
         return Path(t.parent) + "/" + t.name + (same > 1 ? "#" + index : "");
+    }
+
+    private static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     }
 
     private static int Index(Transform t)

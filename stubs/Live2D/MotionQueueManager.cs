@@ -3,6 +3,7 @@
 // Plays one motion at a time: updateParam adds Time.deltaTime to the time since startMotion and
 // applies the frame elapsed * fps to the model; once the last frame has passed the motion is finished.
 
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace live2d
@@ -36,6 +37,12 @@ namespace live2d
             {
                 _motion.apply(model, frame);
             }
+        }
+
+        // For the host that prints the screen: the parameters that the playing motion moves.
+        public ICollection<string> parameters
+        {
+            get { return _motion.values.Keys; }
         }
 
         // True once the last frame has passed, or when nothing was started.
