@@ -52,6 +52,15 @@ public class Play
         return play;
     }
 
+    // Новая игра по своему сценарию вместо day1_: по-русски, строкам не нужен перевод
+    public static Play NewStory(string story)
+    {
+        var play = ToMenu("Russian");
+        Resources.Register("text/day1_", new TextAsset(System.Text.Encoding.UTF8.GetBytes(story)));
+        play.Press("Новая игра");
+        return play;
+    }
+
     // Клавиша на один кадр, затем ещё frames кадров без ввода
     public static void Tap(KeyCode key, int frames)
     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -85,6 +86,33 @@ public class StoryTests
         Assert.Equal(3, Play.Parser().currentLine);
         Assert.Equal("26|7|36|1|38|4|59|1|", PlayerPrefs.GetString("LMRplacestext/day1_"));
         Assert.Empty(UnityEngine.Debug.errors);
+    }
+
+    [Fact]
+    public void ComparisonsAssignToFlagsAndFractionalPausesKeepTheirDecimalPoint()
+    {
+        // Система с десятичной запятой, где точка разделяет разряды
+        CultureInfo system = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            var play = Play.NewStory("adv\nscene bg park\n\"раз\"\n$ points = 2\n$ brave = points > 1\n$ hero = 7\n"
+                + "if brave\n{\n\"смелый\"\n}\nscene bg street with fade\n$ pause 1.5\n\"два\"\n");
+            play.Do();
+            Assert.Equal("смелый", Play.Line());
+            Assert.True(Singleton<Toolbox>.Instance._boolVar[2].value);
+            Assert.Equal("7", Singleton<Toolbox>.Instance._strVar[0].value);
+
+            // Затемнение 0.5 + 0.5 + 0.5 с и пауза 1.5 с, затем 5 с покоя
+            float start = Time.time;
+            play.Do();
+            Assert.Equal("два", Play.Line());
+            Assert.InRange(Time.time - start, 8f, 9f);
+        }
+        finally { CultureInfo.CurrentCulture = system; }
     }
 
     [Fact]

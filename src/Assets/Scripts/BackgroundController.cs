@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -193,7 +194,7 @@ public class BackgroundController : MonoBehaviour {
 	public IEnumerator FadeScreen(string[] effect, bool changeBG = true, List<string[]> toShow = null, string bgIsAnimation = null, bool waitForPredictor = false){
 		_fadeImage.enabled = true;
 		float alphaValue  = _fadeImage.color.a;
-		float fadingSpeed = 1 / Convert.ToSingle (effect[1]);
+		float fadingSpeed = 1 / Convert.ToSingle (effect[1], CultureInfo.InvariantCulture);
 		_fadeImage.color = new Color(Convert.ToUInt32(effect[4].Substring(0, 2), 16) / 255f, Convert.ToUInt32(effect[4].Substring(2, 2), 16) / 255f, Convert.ToUInt32(effect[4].Substring(4, 2), 16) / 255f, _fadeImage.color.a);
 		
 		if(isAnim) {
@@ -202,7 +203,7 @@ public class BackgroundController : MonoBehaviour {
 					EffectEvents[] eventsS = _animBGParent.GetChild (i).GetComponentsInChildren<EffectEvents> ();
 					if (eventsS != null) {
 						for (int j = 0; j < eventsS.Length; j++) {
-							eventsS [j].StopAllSounds (Convert.ToSingle (effect [1]));
+							eventsS [j].StopAllSounds (Convert.ToSingle (effect [1], CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -238,10 +239,10 @@ public class BackgroundController : MonoBehaviour {
 
 		if (toShow != null) {StartCoroutine(_srp.spriteController.Show(toShow));}
 
-		yield return new WaitForSeconds(Convert.ToSingle (effect[2]));
+		yield return new WaitForSeconds(Convert.ToSingle (effect[2], CultureInfo.InvariantCulture));
 		canShowAnim = true;
 
-		fadingSpeed = 1 / Convert.ToSingle (effect[3]);
+		fadingSpeed = 1 / Convert.ToSingle (effect[3], CultureInfo.InvariantCulture);
 		while (alphaValue > 0f){
 			alphaValue -= Time.deltaTime * fadingSpeed;
 			_fadeImage.color = StaticFunctions.GetColorWithNewAlpha(_fadeImage.color, alphaValue);
@@ -254,7 +255,7 @@ public class BackgroundController : MonoBehaviour {
 	public IEnumerator FadeScreen(string[] effect, List<int> toShow = null, List<int> toHide = null, bool waitForPredictor = false){
 		_fadeImage.enabled = true;
 		float alphaValue  = _fadeImage.color.a;
-		float fadingSpeed = 1 / Convert.ToSingle (effect[1]);
+		float fadingSpeed = 1 / Convert.ToSingle (effect[1], CultureInfo.InvariantCulture);
 		_fadeImage.color = new Color(Convert.ToUInt32(effect[4].Substring(0, 2), 16) / 255f, Convert.ToUInt32(effect[4].Substring(2, 2), 16) / 255f, Convert.ToUInt32(effect[4].Substring(4, 2), 16) / 255f, _fadeImage.color.a);
 
 		while (alphaValue < 1f){
@@ -280,9 +281,9 @@ public class BackgroundController : MonoBehaviour {
 			}
 		}
 
-		yield return new WaitForSeconds(Convert.ToSingle (effect[2]));
+		yield return new WaitForSeconds(Convert.ToSingle (effect[2], CultureInfo.InvariantCulture));
 
-		fadingSpeed = 1 / Convert.ToSingle (effect[3]);
+		fadingSpeed = 1 / Convert.ToSingle (effect[3], CultureInfo.InvariantCulture);
 		while (alphaValue > 0f){
 			alphaValue -= Time.deltaTime * fadingSpeed;
 			_fadeImage.color = StaticFunctions.GetColorWithNewAlpha(_fadeImage.color, alphaValue);
@@ -333,7 +334,7 @@ public class BackgroundController : MonoBehaviour {
 
 	IEnumerator DissolveScreen(string[] effect, List<string[]> imagesToShow = null, bool waitForDB = true){
 		float alphaValue  = _tempBackground.color.a;
-		float fadingSpeed = 1 / Convert.ToSingle (effect[1]);
+		float fadingSpeed = 1 / Convert.ToSingle (effect[1], CultureInfo.InvariantCulture);
 
 		yield return StartCoroutine(_srp.spriteController.HideAll(_srp.variablesPool.defaultDissolveTime));
 
@@ -355,7 +356,7 @@ public class BackgroundController : MonoBehaviour {
 						EffectEvents[] eventsS = _animBGParent.GetChild (i).GetComponentsInChildren<EffectEvents> ();
 						if (eventsS != null) {
 							for (int j = 0; j < eventsS.Length; j++) {
-								eventsS [j].StopAllSounds (Convert.ToSingle (effect [1]));
+								eventsS [j].StopAllSounds (Convert.ToSingle (effect [1], CultureInfo.InvariantCulture));
 							}
 						}
 					}
@@ -376,7 +377,7 @@ public class BackgroundController : MonoBehaviour {
 						EffectEvents[] eventsS = _animBGParent.GetChild (i).GetComponentsInChildren<EffectEvents> ();
 						if (eventsS != null) {
 							for (int j = 0; j < eventsS.Length; j++) {
-								eventsS [j].StopAllSounds (Convert.ToSingle (effect [1]));
+								eventsS [j].StopAllSounds (Convert.ToSingle (effect [1], CultureInfo.InvariantCulture));
 							}
 						}
 					}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 // Читает сценарий построчно и выполняет его команды
@@ -117,7 +118,7 @@ public class ScenarioParser : MonoBehaviour
                 switch (words[1])
                 {
                     case "pause":
-                        yield return StartCoroutine(_srp.variablesPool.Pause(Convert.ToSingle(words[2]), words.Length > 3 && words[3] == "hard"));
+                        yield return StartCoroutine(_srp.variablesPool.Pause(Convert.ToSingle(words[2], CultureInfo.InvariantCulture), words.Length > 3 && words[3] == "hard"));
                         NextLine();
                         break;
                     case "new_chapter":
@@ -575,9 +576,10 @@ public class ScenarioParser : MonoBehaviour
                             break;
                     }
                 }
-                break;
+                return;
             }
         }
+        throw new FormatException(words[1]);
     }
 
     // $ <flag> = True | False | <flag> | <выражение>

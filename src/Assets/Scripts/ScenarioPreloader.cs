@@ -545,6 +545,8 @@ public class ScenarioPreloader : MonoBehaviour
                 Debug.Log(intVarMain.name + " " + intVarMain.value);
                 _preloadInt.Add(intVarMain);
             }
+            else
+                throw new FormatException(words[1]);
         }
     }
 
