@@ -57,6 +57,18 @@ public class GalleryTests
         play.Press("CGs");
         Assert.Equal(new[] { "[lake_evening]" }, Pictures());
         Assert.Empty(UnityEngine.Debug.errors);
+
+        // Открытое, сохранённое версией, где задников было больше
+        PlayerPrefs.SetString("saveLMR_bgList", "t" + new string('f', 15) + "t");
+        PlayerPrefs.SetString("saveLMR_cgList", "t");
+        PlayerPrefs.Save();
+        play.Start();
+        play.Press("Extras");
+        play.Press("Gallery");
+        Assert.Equal(new[] { "[park]" }, Pictures());
+        play.Press("CGs");
+        Assert.Equal(new[] { "[lake_evening]" }, Pictures());
+        Assert.Empty(UnityEngine.Debug.errors);
     }
 
     [Fact]

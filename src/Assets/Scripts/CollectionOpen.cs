@@ -111,6 +111,7 @@ public class CollectionOpen : MonoBehaviour
         i = 0;
         foreach(char bgChar in PlayerPrefs.GetString("saveLMR_bgList")) 
         {
+            if (i >= _closedBGs.Length) break;
             if(bgChar == 't')
             {
                 _closedBGs[i] = true;
@@ -123,6 +124,7 @@ public class CollectionOpen : MonoBehaviour
         i = 0;
         foreach (char bgChar in PlayerPrefs.GetString("saveLMR_cgList"))
         {
+            if (i >= _closedCGs.Length) break;
             if (bgChar == 't')
             {
                 _closedCGs[i] = true;
@@ -136,6 +138,7 @@ public class CollectionOpen : MonoBehaviour
         i = 0;
         foreach (char bgChar in PlayerPrefs.GetString("saveLMR_musList"))
         {
+            if (i >= _closedMusic.Length) break;
             if (bgChar == 't')
             {
                 _closedMusic[i] = true;
@@ -149,6 +152,7 @@ public class CollectionOpen : MonoBehaviour
         i = 0;
         foreach (char bgChar in PlayerPrefs.GetString("saveLMR_spritesList"))
         {
+            if (i >= _closedSprites.Length) break;
             if (bgChar == 't')
             {
                 _closedSprites[i] = true;
