@@ -210,11 +210,6 @@ namespace UnityEngine
             foreach (Coroutine co in Engine.coroutines.ToArray()) if (co.routine == routine) Engine.Finish(co);
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.Finish(routine); }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in Engine.coroutines.ToArray())
-                if (co.owner == this && co.routine.GetType().Name.StartsWith("<" + methodName + ">")) Engine.Finish(co);
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in Engine.coroutines.ToArray()) if (co.owner == this) Engine.Finish(co);

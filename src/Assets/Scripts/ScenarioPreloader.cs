@@ -12,6 +12,7 @@ public class ScenarioPreloader : MonoBehaviour
     public bool stoppedBySprite;
     private ScriptReferencesPool _srp;
     private bool _isclear = true;
+    private Coroutine _preloadSprites;
     [HideInInspector]
     public bool canPreload;
 
@@ -188,8 +189,8 @@ public class ScenarioPreloader : MonoBehaviour
                             _isclear = false;
                         }
                     }
-                    StopCoroutine("PreloadSprites");
-                    StartCoroutine(PreloadSprites(q, qm, assetNumberOfCalls, characterNumberOfCalls, modelNumberOfCalls));
+                    if (_preloadSprites != null) StopCoroutine(_preloadSprites);
+                    _preloadSprites = StartCoroutine(PreloadSprites(q, qm, assetNumberOfCalls, characterNumberOfCalls, modelNumberOfCalls));
                     yield return StartCoroutine(_srp.backgroundController.LoadTempBackground(_srp.scenarioParser.scenario[i]));
                     q.Clear();
                     qm.Clear();
@@ -200,8 +201,8 @@ public class ScenarioPreloader : MonoBehaviour
                     i += count - 1;
                     break;
                 case "menu:":
-                    StopCoroutine("PreloadSprites");
-                    StartCoroutine(PreloadSprites(q, qm, assetNumberOfCalls, characterNumberOfCalls, modelNumberOfCalls));
+                    if (_preloadSprites != null) StopCoroutine(_preloadSprites);
+                    _preloadSprites = StartCoroutine(PreloadSprites(q, qm, assetNumberOfCalls, characterNumberOfCalls, modelNumberOfCalls));
                     yield return null;
                     q.Clear();
                     qm.Clear();
@@ -272,8 +273,8 @@ public class ScenarioPreloader : MonoBehaviour
                     words = _srp.scenarioParser.scenario[i];
                     if (words[1] == "new_chapter")
                     {
-                        StopCoroutine("PreloadSprites");
-                        StartCoroutine(PreloadSprites(q, qm, assetNumberOfCalls, characterNumberOfCalls, modelNumberOfCalls));
+                        if (_preloadSprites != null) StopCoroutine(_preloadSprites);
+                        _preloadSprites = StartCoroutine(PreloadSprites(q, qm, assetNumberOfCalls, characterNumberOfCalls, modelNumberOfCalls));
                         yield return null;
                     }
                     else
