@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -44,6 +45,13 @@ public class StoryTests
         russian.Do();
         Assert.Equal("Эля", Play.Name());
         Assert.Equal("Привет! Ты тоже гуляешь так рано?", Play.Line());
+
+        // NVL: строка, которой в окне уже не хватает места, печатается в чистом окне
+        string first = string.Join(" ", Enumerable.Repeat("раз", 200)), second = string.Join(" ", Enumerable.Repeat("слово", 390));
+        var overflow = Play.NewStory("nvl\n\"" + first + "\"\n\"" + second + "\"\n");
+        Assert.Equal(first, Play.Line());
+        overflow.Do();
+        Assert.Equal(second, Play.Line());
     }
 
     [Fact]

@@ -133,6 +133,7 @@ public class DialogueBoxController : MonoBehaviour
             {
                 ClearText();
                 yield return StartCoroutine(TypeDialogueText(message, charName, letterPause));
+                yield break;
             }
         }
 
