@@ -65,6 +65,43 @@ public class StageTests
     }
 
     [Fact]
+    public void ShowBatchesTakeEveryCharacterInThem()
+    {
+        // Картинок ka нет: пустые на их места до новой игры; scene в конце подгружает спрайты пачек
+        var play = Play.ToMenu("Russian");
+        Resources.Register("text/day1_", new TextAsset(System.Text.Encoding.UTF8.GetBytes("adv\nscene bg park\nshow el normal at left\nshow ka normal at right with dissolve\n\"один\"\n"
+            + "show el smile at left\nshow ka smile at right with dissolve\n\"два\"\nshow el smile at left\nshow ka smile at fright with dissolve\n\"три\"\n"
+            + "show el smile at left\nshow ka normal at fright with dissolve\n\"четыре\"\nscene bg park\n\"конец\"\n")));
+        foreach (string part in new[] { "ka_body", "ka_uniform", "ka_normal", "ka_smile" })
+            Resources.Register("images/sprites/normal/ka/" + part, new Texture2D(8, 8) { name = part });
+        play.Press("Новая игра");
+        SpriteCreator creator = Play.Find<SpriteCreator>("Sprites");
+
+        // Эмоции двух персонажей в одной пачке: у обоих новый спрайт проявляется поверх прежнего
+        SpriteRenderer ka = creator.spriteRendererPool[(int)creator.characterPool["ka normal right normal"]];
+        Play.Tap(KeyCode.Return, 16);
+        Assert.Equal(1f, ka.material.GetColor("_Tint").a);
+        play.Do();
+        SpriteRenderer kaSmile = creator.spriteRendererPool[(int)creator.characterPool["ka smile right normal"]];
+        Assert.Equal(1f, kaSmile.material.GetColor("_Tint").a);
+        Assert.False(ka.enabled);
+
+        // Тот же спрайт el ещё раз: ka в той же пачке всё равно переходит на новое место
+        play.Do();
+        SpriteRenderer moved = creator.spriteRendererPool[(int)creator.characterPool["ka smile fright normal"]];
+        Assert.True(moved.enabled);
+        Assert.Equal(1f, moved.material.GetColor("_Tint").a);
+        Assert.False(kaSmile.enabled);
+
+        // Тот же спрайт el и эмоция ka в одной пачке: обе применяются
+        play.Do();
+        SpriteRenderer kaNormal = creator.spriteRendererPool[(int)creator.characterPool["ka normal fright normal"]];
+        Assert.Equal(1f, kaNormal.material.GetColor("_Tint").a);
+        Assert.False(moved.enabled);
+        Assert.Empty(UnityEngine.Debug.errors);
+    }
+
+    [Fact]
     public void ScenesReplaceTheBackgroundWithTheirEffects()
     {
         var play = Play.NewGame();
@@ -128,5 +165,12 @@ public class StageTests
         Assert.Equal("first_day", Play.Find<Text>("Canvas/achievement/Text").text);
         Assert.Equal("unblink_up", Play.Find<BlinkController>("Blink").down.GetComponent<Animator>().state);
         Assert.Empty(UnityEngine.Debug.errors);
+
+        // Заметка сразу после той, что скрывается по щелчку, проявляется
+        play = Play.NewStory("adv\nscene bg park\nnotify park_note\n\"раз\"\nnotify park_note\n\"два\"\n");
+        play.Do();
+        Assert.True(Play.Find<Notify>("Canvas/Notify")._visible);
+        Assert.True(Play.Find<Text>("Canvas/Notify/Text").enabled);
+        Assert.Equal(1f, Play.Find<Image>("Canvas/Notify").alpha);
     }
 }

@@ -97,7 +97,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void ComparisonsAssignToFlagsAndFractionalPausesKeepTheirDecimalPoint()
+    public void ComparisonsAssignToFlagsAndFractionalTimesKeepTheirDecimalPoint()
     {
         // Система с десятичной запятой, где точка разделяет разряды
         CultureInfo system = CultureInfo.CurrentCulture;
@@ -108,13 +108,13 @@ public class StoryTests
         try
         {
             var play = Play.NewStory("adv\nscene bg park\n\"раз\"\n$ points = 2\n$ brave = points > 1\n$ hero = 7\n"
-                + "if brave\n{\n\"смелый\"\n}\nscene bg street with fade\n$ pause 1.5\n\"два\"\n");
+                + "if brave\n{\n\"смелый\"\n}\nshow el normal at left with dissolve\n$ pause 1.5\nscene bg street with fade\n\"два\"\n");
             play.Do();
             Assert.Equal("смелый", Play.Line());
             Assert.True(Singleton<Toolbox>.Instance._boolVar[2].value);
             Assert.Equal("7", Singleton<Toolbox>.Instance._strVar[0].value);
 
-            // Затемнение 0.5 + 0.5 + 0.5 с и пауза 1.5 с, затем 5 с покоя
+            // Растворение 0.5 с, пауза 1.5 с, затемнение 0.5 + 0.5 + 0.5 с, затем 5 с покоя
             float start = Time.time;
             play.Do();
             Assert.Equal("два", Play.Line());

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using System.Globalization;
 using static SetHelper;
 using System.Collections.Generic;
 
@@ -259,9 +260,9 @@ public class SpriteController : MonoBehaviour
 
                 if (toHide != null && toShow != null)
                 {
-                    for (int i = 0; i < toShow.Count; ++i)
+                    for (int i = toShow.Count - 1; i >= 0; --i)
                     {
-                        for (int j = 0; j < toHide.Count; ++j)
+                        for (int j = 0; j < toHide.Count && i < toShow.Count; ++j)
                         {
                             string[] temp1 = _srp.spriteCreator.spriteRendererPool[toShow[i]].name.Split(' ');
                             string[] temp2 = _srp.spriteCreator.spriteRendererPool[toHide[j]].name.Split(' ');
@@ -327,19 +328,19 @@ public class SpriteController : MonoBehaviour
 
                 if (toShowEmotion.Count == 0 && hideShowSameSprite.Count == 0)
                 {
-                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1]), toShow, toHide, toShowModel, toHideModel));
+                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture), toShow, toHide, toShowModel, toHideModel));
                 }
                 else if (toShowEmotion.Count != 0 && hideShowSameSprite.Count == 0)
                 {
-                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1]), toShow, toHide, toShowModel, toHideModel, toShowEmotion, toHideEmotion));
+                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture), toShow, toHide, toShowModel, toHideModel, toShowEmotion, toHideEmotion));
                 }
                 else if (toShowEmotion.Count == 0 && hideShowSameSprite.Count != 0)
                 {
-                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1]), null, null, toShowModel, toHideModel, null, null, hideShowSameSprite));
+                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture), toShow, toHide, toShowModel, toHideModel, null, null, hideShowSameSprite));
                 }
                 else
                 {
-                    Debug.LogWarning("[ApplyEffect] effect is not applyed");
+                    yield return StartCoroutine(GroupDissolve(System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture), toShow, toHide, toShowModel, toHideModel, toShowEmotion, toHideEmotion, hideShowSameSprite));
                 }
                 break;
 
@@ -347,9 +348,9 @@ public class SpriteController : MonoBehaviour
             case "dspr":
                 if (toHideModel != null && toShowModel != null)
                 {
-                    for (int i = 0; i < toShowModel.Count; ++i)
+                    for (int i = toShowModel.Count - 1; i >= 0; --i)
                     {
-                        for (int j = 0; j < toHideModel.Count; ++j)
+                        for (int j = 0; j < toHideModel.Count && i < toShowModel.Count; ++j)
                         {
                             string[] tempa2 = _srp.spriteCreator.modelRendererImagePool[toHideModel[j]].name.Split(' ');
                             string[] ar2 = _srp.spriteCreator._modSprites[tempa2[0] + ' ' + tempa2[1]] as string[];
@@ -405,19 +406,19 @@ public class SpriteController : MonoBehaviour
             case "slide":
                 if (toHide != null && toHide.Count > 0 && toShow != null && toShow.Count > 0)
                 {
-                    yield return StartCoroutine(ImageSlide(toHide[0], toShow[0], true, true, System.Convert.ToSingle(effect[1]),
-                        System.Convert.ToSingle(effect[2]), System.Convert.ToSingle(effect[3])));
+                    yield return StartCoroutine(ImageSlide(toHide[0], toShow[0], true, true, System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture),
+                        System.Convert.ToSingle(effect[2], CultureInfo.InvariantCulture), System.Convert.ToSingle(effect[3], CultureInfo.InvariantCulture)));
                 }
                 else if (toHide != null && toHide.Count > 0 && (toShow == null || toShow.Count == 0))
                 {
                     Debug.Log("RIGHT WAY!");
-                    yield return StartCoroutine(ImageSlide(toHide[0], -1, false, false, System.Convert.ToSingle(effect[1]),
-                        System.Convert.ToSingle(effect[2]), System.Convert.ToSingle(effect[3])));
+                    yield return StartCoroutine(ImageSlide(toHide[0], -1, false, false, System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture),
+                        System.Convert.ToSingle(effect[2], CultureInfo.InvariantCulture), System.Convert.ToSingle(effect[3], CultureInfo.InvariantCulture)));
                 }
                 else if (toHide != null && toHide.Count == 0 && toShow != null && toShow.Count > 0)
                 {
-                    yield return StartCoroutine(ImageSlide(-1, toShow[0], true, false, System.Convert.ToSingle(effect[1]),
-                        System.Convert.ToSingle(effect[2]), System.Convert.ToSingle(effect[3])));
+                    yield return StartCoroutine(ImageSlide(-1, toShow[0], true, false, System.Convert.ToSingle(effect[1], CultureInfo.InvariantCulture),
+                        System.Convert.ToSingle(effect[2], CultureInfo.InvariantCulture), System.Convert.ToSingle(effect[3], CultureInfo.InvariantCulture)));
                 }
                 else
                     Debug.LogWarning("Trying to apply slide effect while having 0 Count in toHide and toShow");
@@ -443,7 +444,7 @@ public class SpriteController : MonoBehaviour
                 {
                     foreach (var slot in toShow)
                     {
-                        yield return StartCoroutine(ImageShake(effect[1], System.Convert.ToSingle(effect[2]), slot, true));
+                        yield return StartCoroutine(ImageShake(effect[1], System.Convert.ToSingle(effect[2], CultureInfo.InvariantCulture), slot, true));
                     }
                 }
                 break;

@@ -73,6 +73,8 @@ public class Notify : MonoBehaviour
     // Делаем уведомление видимым, для возможности показа
     private void Enable()
     {
+        StopAllCoroutines();
+        _visible = false;
         _textField.enabled = true;
         _image.enabled = true;
         _textField.CrossFadeAlpha (0.0f, 0.0f, false);
