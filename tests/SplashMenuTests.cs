@@ -51,7 +51,7 @@ public class SplashMenuTests
         var music = GameObject.Find("(singleton) Toolbox").GetComponent<AudioSource>();
         Assert.True(music.isPlaying);
         Assert.Equal("summertime", music.clip.name);
-        Assert.True(Singleton<Toolbox>.Instance.collectionOpen._closedMusic[0]);
+        Assert.True(Singleton<Toolbox>.Instance.collectionOpen._openedMusic[0]);
 
         play.Press("Kickstarter");
         Assert.Null(GameObject.Find("Canvas/GamePanel"));

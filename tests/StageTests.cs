@@ -113,7 +113,7 @@ public class StageTests
         play.Do();
         Assert.Equal("lake_evening", Play.Find<Image>("BackgroundUI/Background").sprite.name);
         Assert.False(Play.Find<Image>("Canvas/FadeImage").enabled);
-        Assert.True(Singleton<Toolbox>.Instance.collectionOpen._closedCGs[0]);
+        Assert.True(Singleton<Toolbox>.Instance.collectionOpen._openedCGs[0]);
 
         play.ClickTo("The sun sets");
         Assert.Equal("sky", GameObject.Find("Effects/BG").GetComponent<Animator>().state);
@@ -136,7 +136,7 @@ public class StageTests
         play.Start();
         play.Press("New game");
         Assert.Equal("morning", Play.Find<AudioSource>("Sound/Music").clip.name);
-        Assert.True(Singleton<Toolbox>.Instance.collectionOpen._closedMusic[1]);
+        Assert.True(Singleton<Toolbox>.Instance.collectionOpen._openedMusic[1]);
         Sprite dayBox = Play.Find<Image>("Canvas/DialogueBox").sprite;
 
         play.ClickTo("Somewhere far away");

@@ -25,19 +25,19 @@ public class CollectionOpen : MonoBehaviour
     /// <summary>
     /// Открыты ли спрайты
     /// </summary>
-    public bool[] _closedSprites { get; private set; }
+    public bool[] _openedSprites { get; private set; }
     /// <summary>
     /// Открыты ли задники
     /// </summary>
-    public bool[] _closedBGs { get; private set; }
+    public bool[] _openedBGs { get; private set; }
     /// <summary>
     /// Открыты ли CG
     /// </summary>
-    public bool[] _closedCGs { get; private set; }
+    public bool[] _openedCGs { get; private set; }
     /// <summary>
     /// Открыты ли мелодии
     /// </summary>
-    public bool[] _closedMusic { get; private set; }
+    public bool[] _openedMusic { get; private set; }
 
     /// <summary>
     /// Нужно ли сохранять спрайты
@@ -65,10 +65,10 @@ public class CollectionOpen : MonoBehaviour
         _bgList = SetHelper.OneDimStringArray(Singleton<Toolbox>.Instance._globalsFile, "bgs",0);
         _cgList = SetHelper.OneDimStringArray(Singleton<Toolbox>.Instance._globalsFile, "cgs",0);
         _musicList = SetHelper.ArrayOfStringArray(Singleton<Toolbox>.Instance._globalsFile, "music");
-        _closedSprites = new bool[_spritesList.Length];
-        _closedBGs = new bool[_bgList.Length];
-        _closedCGs = new bool[_cgList.Length];
-        _closedMusic = new bool[_musicList.Length];
+        _openedSprites = new bool[_spritesList.Length];
+        _openedBGs = new bool[_bgList.Length];
+        _openedCGs = new bool[_cgList.Length];
+        _openedMusic = new bool[_musicList.Length];
         int i = 0;
         string zero = string.Empty;
         if(PlayerPrefs.GetString("saveLMR_bgList" , "null") == "null")
@@ -111,55 +111,55 @@ public class CollectionOpen : MonoBehaviour
         i = 0;
         foreach(char bgChar in PlayerPrefs.GetString("saveLMR_bgList")) 
         {
-            if (i >= _closedBGs.Length) break;
+            if (i >= _openedBGs.Length) break;
             if(bgChar == 't')
             {
-                _closedBGs[i] = true;
+                _openedBGs[i] = true;
             } else
             {
-                _closedBGs[i] = false;
+                _openedBGs[i] = false;
             }
             i++;
         }
         i = 0;
         foreach (char bgChar in PlayerPrefs.GetString("saveLMR_cgList"))
         {
-            if (i >= _closedCGs.Length) break;
+            if (i >= _openedCGs.Length) break;
             if (bgChar == 't')
             {
-                _closedCGs[i] = true;
+                _openedCGs[i] = true;
             }
             else
             {
-                _closedCGs[i] = false;
+                _openedCGs[i] = false;
             }
             i++;
         }
         i = 0;
         foreach (char bgChar in PlayerPrefs.GetString("saveLMR_musList"))
         {
-            if (i >= _closedMusic.Length) break;
+            if (i >= _openedMusic.Length) break;
             if (bgChar == 't')
             {
-                _closedMusic[i] = true;
+                _openedMusic[i] = true;
             }
             else
             {
-                _closedMusic[i] = false;
+                _openedMusic[i] = false;
             }
             i++;
         }
         i = 0;
         foreach (char bgChar in PlayerPrefs.GetString("saveLMR_spritesList"))
         {
-            if (i >= _closedSprites.Length) break;
+            if (i >= _openedSprites.Length) break;
             if (bgChar == 't')
             {
-                _closedSprites[i] = true;
+                _openedSprites[i] = true;
             }
             else
             {
-                _closedSprites[i] = false;
+                _openedSprites[i] = false;
             }
             i++;
         }
@@ -175,9 +175,9 @@ public class CollectionOpen : MonoBehaviour
         { 
             if(_spritesList[i] == nameSprite)
             {
-                if (!_closedSprites[i])
+                if (!_openedSprites[i])
                 {
-                    _closedSprites[i] = true;
+                    _openedSprites[i] = true;
                     if (!_spritesChange)
                     {
                         _spritesChange = true;
@@ -197,9 +197,9 @@ public class CollectionOpen : MonoBehaviour
         {
             if (_bgList[i] == nameBG)
             {
-                if (!_closedBGs[i])
+                if (!_openedBGs[i])
                 {
-                    _closedBGs[i] = true;
+                    _openedBGs[i] = true;
                     if(!_bgChange)
                     {
                         _bgChange = true;
@@ -219,9 +219,9 @@ public class CollectionOpen : MonoBehaviour
         {
             if (_cgList[i] == nameCG)
             {
-                if (!_closedCGs[i])
+                if (!_openedCGs[i])
                 {
-                    _closedCGs[i] = true;
+                    _openedCGs[i] = true;
                     if (!_cgChange)
                     {
                         _cgChange = true;
@@ -241,9 +241,9 @@ public class CollectionOpen : MonoBehaviour
         {
             if (_musicList[i][0] == nameMusic)
             {
-                if (!_closedMusic[i])
+                if (!_openedMusic[i])
                 {
-                    _closedMusic[i] = true;
+                    _openedMusic[i] = true;
                     if (!_musicChange)
                     {
                         _musicChange = true;
@@ -265,7 +265,7 @@ public class CollectionOpen : MonoBehaviour
             i = 0;
             while(i < _bgList.Length)
             {
-                if(_closedBGs[i])
+                if(_openedBGs[i])
                 {
                     unity += 't';
                 } else
@@ -282,7 +282,7 @@ public class CollectionOpen : MonoBehaviour
             unity = string.Empty;
             for (i = 0; i < _cgList.Length; i++)
             {
-                if (_closedCGs[i])
+                if (_openedCGs[i])
                 {
                     unity += 't';
                 }
@@ -299,7 +299,7 @@ public class CollectionOpen : MonoBehaviour
             unity = string.Empty;
             for (i = 0; i < _musicList.Length; i++)
             {
-                if (_closedMusic[i])
+                if (_openedMusic[i])
                 {
                     unity += 't';
                 }
@@ -316,7 +316,7 @@ public class CollectionOpen : MonoBehaviour
             unity = string.Empty;
             for (i = 0; i < _spritesList.Length; i++)
             {
-                if (_closedSprites[i])
+                if (_openedSprites[i])
                 {
                     unity += 't';
                 }

@@ -89,10 +89,10 @@ public class GalleryController : MonoBehaviour
 		_spriteList = trimmedSprites.ToArray();
 
 	
-		_openedBGs = Toolbox.Instance.collectionOpen._closedBGs;
-		_openedCGs = Toolbox.Instance.collectionOpen._closedCGs;
-		_openedMusic = Toolbox.Instance.collectionOpen._closedMusic;
-		_openedSprite = Toolbox.Instance.collectionOpen._closedSprites;
+		_openedBGs = Toolbox.Instance.collectionOpen._openedBGs;
+		_openedCGs = Toolbox.Instance.collectionOpen._openedCGs;
+		_openedMusic = Toolbox.Instance.collectionOpen._openedMusic;
+		_openedSprite = Toolbox.Instance.collectionOpen._openedSprites;
 
 		_fullScreenBG = GameObject.Find("FullScreenBG");
 		_fullScreenBG.SetActive(false);
