@@ -133,13 +133,13 @@ public class Toolbox : Singleton<Toolbox>
 
         if (PlayerPrefs.GetString("LMRplaces" + assetway, "null") == "null")
         {
-            string _ph = string.Empty;
+            string places = string.Empty;
             for (int i = 0; i < Singleton<Toolbox>.Instance.textNotReaded.Count; i++)
             {
-                _ph += Singleton<Toolbox>.Instance.textNotReaded[i].begin + "|"
+                places += Singleton<Toolbox>.Instance.textNotReaded[i].begin + "|"
                      + Singleton<Toolbox>.Instance.textNotReaded[i].length + "|";
             }
-            PlayerPrefs.SetString("LMRplaces" + assetway, _ph);
+            PlayerPrefs.SetString("LMRplaces" + assetway, places);
         }
         else
         {
@@ -152,15 +152,15 @@ public class Toolbox : Singleton<Toolbox>
     {
         string[] lines = scenarioFile.text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         string[][] scenario = new string[lines.Length][];
-        string[] Text = null;
+        string[] langLines = null;
         int k = 0;
         int j = 0;
-        int ph = 0;
+        int placeBegin = 0;
         string uniteLine = null;
 
         if (PlayerPrefs.GetString("language") != "Russian")
         {
-            Text = langFile.text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            langLines = langFile.text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < lines.Length; i++)
             {
                 lines[i] = lines[i].Trim();
@@ -169,9 +169,9 @@ public class Toolbox : Singleton<Toolbox>
                     if (lines[i][0] == '"')
                     {
                         uniteLine += '\"';
-                        for (int n = 0; n < Text[j].Length; n++)
+                        for (int n = 0; n < langLines[j].Length; n++)
                         {
-                            uniteLine += Text[j][n];
+                            uniteLine += langLines[j][n];
                         }
                         uniteLine += '\"';
                         if (lines[i][lines[i].Length - 1] == ':')
@@ -216,9 +216,9 @@ public class Toolbox : Singleton<Toolbox>
                             uniteLine += lines[i][n];
                         }
                         uniteLine += '"';
-                        for (int n = 0; n < Text[j].Length; n++)
+                        for (int n = 0; n < langLines[j].Length; n++)
                         {
-                            uniteLine += Text[j][n];
+                            uniteLine += langLines[j][n];
                         }
                         uniteLine += '"';
                         scenario[k] = uniteLine.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -232,9 +232,9 @@ public class Toolbox : Singleton<Toolbox>
 
                     if (scenario[k][0].Equals("label"))
                     {
-                        int item = k - ph;
-                        if (item != 0) textNotReaded.Add(new SetHelper.NotOpenPlaces(ph, item));
-                        ph = k;
+                        int placeLength = k - placeBegin;
+                        if (placeLength != 0) textNotReaded.Add(new SetHelper.NotOpenPlaces(placeBegin, placeLength));
+                        placeBegin = k;
 
                         _labeles.Add(scenario[k][1].TrimEnd(new[] { ':' }), k);
                     }
@@ -255,9 +255,9 @@ public class Toolbox : Singleton<Toolbox>
 
                     if (scenario[k][0].Equals("label"))
                     {
-                        int item = k - ph;
-                        if (item != 0) textNotReaded.Add(new SetHelper.NotOpenPlaces(ph, item));
-                        ph = k;
+                        int placeLength = k - placeBegin;
+                        if (placeLength != 0) textNotReaded.Add(new SetHelper.NotOpenPlaces(placeBegin, placeLength));
+                        placeBegin = k;
 
                         _labeles.Add(scenario[k][1].TrimEnd(new[] { ':' }), k);
                     }
@@ -268,7 +268,7 @@ public class Toolbox : Singleton<Toolbox>
 
         }
 
-        textNotReaded.Add(new SetHelper.NotOpenPlaces(ph, k - ph));
+        textNotReaded.Add(new SetHelper.NotOpenPlaces(placeBegin, k - placeBegin));
         trueLength = k;
         return scenario;
     }

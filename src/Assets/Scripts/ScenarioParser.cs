@@ -514,13 +514,13 @@ public class ScenarioParser : MonoBehaviour
     // Сохраняет непрочитанные куски главы, как Toolbox.LoadScenario
     public void SaveNotReaded()
     {
-        string _ph = string.Empty;
+        string places = string.Empty;
         for (int i = 0; i < Singleton<Toolbox>.Instance.textNotReaded.Count; i++)
         {
-            _ph += Singleton<Toolbox>.Instance.textNotReaded[i].begin + "|"
+            places += Singleton<Toolbox>.Instance.textNotReaded[i].begin + "|"
                  + Singleton<Toolbox>.Instance.textNotReaded[i].length + "|";
         }
-        PlayerPrefs.SetString("LMRplaces" + Singleton<Toolbox>.Instance.gameState.chapterName, _ph);
+        PlayerPrefs.SetString("LMRplaces" + Singleton<Toolbox>.Instance.gameState.chapterName, places);
     }
 
     // Склеивает слова, начиная со start, через пробел или без; trimQuotes убирает кавычки и двоеточие в конце
