@@ -40,7 +40,7 @@ public class GameState : MonoBehaviour
         {
             list.Add(s);
         }
-        string script = string.Join("^", list.ToArray());
+        string models = string.Join("^", list.ToArray());
         list.Clear();
         foreach (string s in characters.Values)
         {
@@ -58,7 +58,7 @@ public class GameState : MonoBehaviour
         {
             list.Add(ii.value.ToString());
         }
-        string vari = string.Join("^", list.ToArray());
+        string intVars = string.Join("^", list.ToArray());
         list.Clear();
         foreach (SetHelper.StringString ss in Singleton<Toolbox>.Instance._strVar)
         {
@@ -88,7 +88,7 @@ public class GameState : MonoBehaviour
             ifsStr += ss.ToString().Remove(1);
         }
 
-        string[] s2 = new string[]
+        string[] state = new string[]
         {dateTime.ToString("dd.MM.yyy HH:mm")
         ,chapterName
         ,background
@@ -96,18 +96,18 @@ public class GameState : MonoBehaviour
         ,music
         ,ambience
         ,chars
-        ,script
+        ,models
         ,Convert.ToBase64String(screenshot)
         ,isNvl.ToString()
         ,eff
-        ,vari
+        ,intVars
         ,strVars
         ,boolVars
         ,ch
         ,jp
         ,ifsStr
         ,Singleton<Toolbox>.Instance.persistent.dayTime.ToString()};
-        return s2;
+        return state;
     }
 
     public IEnumerator WriteState()
