@@ -76,11 +76,11 @@ public class BackgroundController : MonoBehaviour {
 				if (words [1] == "animbg") {
 					if (!isAnimTemp) {_tempBackgroundAnim.gameObject.SetActive(true); _tempBackground.gameObject.SetActive(false); isAnimTemp = true;}	// es animation
 
-					GameObject _health = Instantiate(Resources.Load("effects/" + words[1] + "/" + words[2])) as GameObject;
-					_health.SetActive(false);
-					_health.name = "TempBG";
-					_health.transform.SetParent(_animBGParent);
-					_health.transform.position = new Vector3(0, 100, 7);
+					GameObject animBG = Instantiate(Resources.Load("effects/" + words[1] + "/" + words[2])) as GameObject;
+					animBG.SetActive(false);
+					animBG.name = "TempBG";
+					animBG.transform.SetParent(_animBGParent);
+					animBG.transform.position = new Vector3(0, 100, 7);
 				} else {
 					if (isAnimTemp) {
 						_tempBackgroundAnim.gameObject.SetActive(false);

@@ -259,7 +259,7 @@ public class CollectionOpen : MonoBehaviour
     public void SaveChanges()
     {
         int i = 0;
-        string unity = string.Empty;
+        string saved = string.Empty;
         if(_bgChange)
         {
             i = 0;
@@ -267,65 +267,65 @@ public class CollectionOpen : MonoBehaviour
             {
                 if(_openedBGs[i])
                 {
-                    unity += 't';
+                    saved += 't';
                 } else
                 {
-                    unity += 'f';
+                    saved += 'f';
                 }
                 i++;
             }
-            PlayerPrefs.SetString("saveLMR_bgList", unity);
+            PlayerPrefs.SetString("saveLMR_bgList", saved);
             _bgChange = false;
         }
         if (_cgChange)
         {
-            unity = string.Empty;
+            saved = string.Empty;
             for (i = 0; i < _cgList.Length; i++)
             {
                 if (_openedCGs[i])
                 {
-                    unity += 't';
+                    saved += 't';
                 }
                 else
                 {
-                    unity += 'f';
+                    saved += 'f';
                 }
             }
-            PlayerPrefs.SetString("saveLMR_cgList", unity);
+            PlayerPrefs.SetString("saveLMR_cgList", saved);
             _cgChange = false;
         }
         if (_musicChange)
         {
-            unity = string.Empty;
+            saved = string.Empty;
             for (i = 0; i < _musicList.Length; i++)
             {
                 if (_openedMusic[i])
                 {
-                    unity += 't';
+                    saved += 't';
                 }
                 else
                 {
-                    unity += 'f';
+                    saved += 'f';
                 }
             }
-            PlayerPrefs.SetString("saveLMR_musList", unity);
+            PlayerPrefs.SetString("saveLMR_musList", saved);
             _musicChange = false;
         }
         if (_spritesChange)
         {
-            unity = string.Empty;
+            saved = string.Empty;
             for (i = 0; i < _spritesList.Length; i++)
             {
                 if (_openedSprites[i])
                 {
-                    unity += 't';
+                    saved += 't';
                 }
                 else
                 {
-                    unity += 'f';
+                    saved += 'f';
                 }
             }
-            PlayerPrefs.SetString("saveLMR_spritesList", unity);
+            PlayerPrefs.SetString("saveLMR_spritesList", saved);
             _spritesChange = false;
         }
     }

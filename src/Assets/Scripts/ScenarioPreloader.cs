@@ -633,7 +633,7 @@ public class ScenarioPreloader : MonoBehaviour
     public void SetBoolVar(string[] words)
     {
         SetHelper.StringBool boolVar = new SetHelper.StringBool();
-        bool preloadIntId = false;
+        bool isVariable = false;
         bool op = false;
         boolVar.name = words[1];
         if (words.Length < 5)
@@ -643,7 +643,7 @@ public class ScenarioPreloader : MonoBehaviour
                 if (words[3] == Singleton<Toolbox>.Instance._boolVar[i].name)
                 {
                     op = Singleton<Toolbox>.Instance._boolVar[i].value;
-                    preloadIntId = true;
+                    isVariable = true;
                     for (var j = _preloadBool.Count - 1; j >= 0; j--)
                     {
                         if (words[3] == _preloadBool[j].name)
@@ -655,7 +655,7 @@ public class ScenarioPreloader : MonoBehaviour
                     break;
                 }
             }
-            if (preloadIntId)
+            if (isVariable)
                 boolVar.value = op;
             else
                 boolVar.value = Convert.ToBoolean(words[3]);

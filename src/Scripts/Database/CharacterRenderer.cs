@@ -37,7 +37,7 @@ public class CharacterRenderer : MonoBehaviour
 
     private float speed = 24f;      // Скорость анимации
 
-    private string name;            // путь к папке персонажа
+    private string characterFolder; // путь к папке персонажа
     private Matrix4x4 live2DCanvasPos;
 
     // Инициализация компонента
@@ -100,7 +100,7 @@ public class CharacterRenderer : MonoBehaviour
             eyeCor = LoopAnim(3.0f, 4.0f, motionEye, EyeManager, eyeCor);
             StartCoroutine(eyeCor);
 
-            name = way;
+            characterFolder = way;
         }
     }
 
@@ -155,7 +155,7 @@ public class CharacterRenderer : MonoBehaviour
 
         // Загрузка анимации глаз и циклическое проигрывание
         TextAsset motionEyeFile = null;
-        motionEyeFile = (TextAsset)Resources.Load("images/live2d/" + name + "/anim/glaza_" + live2DModel.getParamFloat("GLAZA_otkr") + ".mtn", typeof(TextAsset));
+        motionEyeFile = (TextAsset)Resources.Load("images/live2d/" + characterFolder + "/anim/glaza_" + live2DModel.getParamFloat("GLAZA_otkr") + ".mtn", typeof(TextAsset));
         if (motionEyeFile != null)
         {
             motionEye = live2d.Live2DMotion.loadMotion(motionEyeFile.bytes);
