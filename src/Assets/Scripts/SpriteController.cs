@@ -35,8 +35,8 @@ public class SpriteController : MonoBehaviour
             switch (words[0])
             {
                 case "show":
-                    bool character = _srp.spriteCreator.CharacterTagExist(words[1])?true:false;
-                    bool model = _srp.spriteCreator.ModelTagExist(words[1])?true:false;
+                    bool character = _srp.spriteCreator.CharacterTagExist(words[1]);
+                    bool model = _srp.spriteCreator.ModelTagExist(words[1]);
 
                     //Формируем полное имя спрайта, если в реплике был показан персонаж или модель
                     string fullName = "null";

@@ -20,7 +20,7 @@ public class Lang
 
         // Заполняем библиотеку
         Strings = new Hashtable ();
-        var strings = ((XmlElement)(doc.DocumentElement)) [language];
+        var strings = doc.DocumentElement [language];
         if (strings != null)
         {
             var iter = strings.GetEnumerator ();

@@ -372,7 +372,7 @@ public class SpriteCreator : MonoBehaviour
 
     private Vector3 GetPosition(string value)
     {
-        float multiplierX = (float)Screen.width / (float)Screen.height / 1.78f;
+        float multiplierX = (float)Screen.width / Screen.height / 1.78f;
 
         switch (value.Substring(0, 3))
         {
@@ -426,7 +426,7 @@ public class SpriteCreator : MonoBehaviour
     }
     private Vector3 GetModelPosition(string value)
     {
-        float multiplierX = (float)Screen.width / (float)Screen.height / 1.78f;
+        float multiplierX = (float)Screen.width / Screen.height / 1.78f;
         switch (value.Substring(0, 3))
         {
             case "lef":
@@ -520,11 +520,11 @@ public class CharacterPool : Hashtable
 
     public override void Add(object spriteName, object dummy = null)
     {
-        if (!Contains((string)spriteName))
+        if (!Contains(spriteName))
         {
             if (hasEmptySlot)
             {
-                base.Add((string)spriteName, (int)_emptySlots.Dequeue());
+                base.Add(spriteName, _emptySlots.Dequeue());
             }
         }
     }
@@ -537,11 +537,11 @@ public class CharacterPool : Hashtable
             {
                 _emptySlots.Enqueue(this[nameOrSlot]);
             }
-            base.Remove(nameOrSlot as string);
+            base.Remove(nameOrSlot);
         }
         else if (nameOrSlot.GetType() == typeof(int))
         {
-            _emptySlots.Enqueue((int)nameOrSlot);
+            _emptySlots.Enqueue(nameOrSlot);
             base.Remove(GetKeyFromSlot((int)nameOrSlot));
         }
     }

@@ -27,10 +27,10 @@ public class PreferencesController : MonoBehaviour
             PlayerPrefs.GetFloat("textSpeed");
 
         GameObject.Find("AutoTransition").GetComponent<Toggle>().isOn =
-            PlayerPrefs.GetInt("autoMode") == 1 ? true : false;
+            PlayerPrefs.GetInt("autoMode") == 1;
 
         GameObject.Find("ShowAchivments").GetComponent<Toggle>().isOn =
-            PlayerPrefs.GetInt("showAchivments") == 1 ? true : false;
+            PlayerPrefs.GetInt("showAchivments") == 1;
 
         GameObject.Find("SkipModeToggle").transform.GetChild(PlayerPrefs.GetInt("skipAll")).GetComponent<Toggle>().isOn = true;
 
