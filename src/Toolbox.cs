@@ -115,9 +115,8 @@ public class Toolbox : Singleton<Toolbox>
 
     public void LoadScenario(string assetway)
     {
-        TextAsset scenarioFile = null;
+        TextAsset scenarioFile = (TextAsset)Resources.Load(assetway, typeof(TextAsset));
         TextAsset langTextFile = null;
-        scenarioFile = (TextAsset)Resources.Load(assetway, typeof(TextAsset));
         if (PlayerPrefs.GetString("language") != "Russian")
         {
             langTextFile = (TextAsset)Resources.Load(assetway + PlayerPrefs.GetString("language"), typeof(TextAsset));

@@ -63,7 +63,6 @@ public class GalleryController : MonoBehaviour
 		{
 			_imagesPanel[i] = _galleryImages.transform.GetChild(1).GetChild(i).GetChild(0).GetComponent<Image>();
 		}
-		_musicPanel = new Button[13];
 		_musicPanel = _musicPlayer.transform.GetChild(1).GetComponentsInChildren<Button>();
 
 		_currentPage = new int[3];
@@ -78,13 +77,11 @@ public class GalleryController : MonoBehaviour
 
 		_spriteList = SetHelper.ArrayOfStringArray(Toolbox.Instance._globalsFile, "sprites");
 		List<string[]> trimmedSprites = new List<string[]>();
-		List<string[]> sourceSprites = new List<string[]>(_spriteList);
-		foreach (var spriteEntry in sourceSprites)
+		foreach (var spriteEntry in _spriteList)
 		{
 			List<string> parts = new List<string>(spriteEntry);
 			parts.RemoveAt(1);
-			string[] trimmed = parts.ToArray();
-			trimmedSprites.Add(trimmed);
+			trimmedSprites.Add(parts.ToArray());
 		}
 		_spriteList = trimmedSprites.ToArray();
 

@@ -19,7 +19,6 @@ public class GameManager : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		AudioSource audio = GetComponent<AudioSource>();
 	}
 
 	// Update is called once per frame

@@ -92,8 +92,7 @@ public class CharacterRenderer : MonoBehaviour
             StartCoroutine(breathCor);
         }
         // Загрузка анимации глаз и циклическое проигрывание
-        TextAsset motionEyeFile = null;
-        motionEyeFile = (TextAsset)Resources.Load("images/live2d/" + way + "/anim/glaza_" + live2DModel.getParamFloat("GLAZA_otkr") + ".mtn", typeof(TextAsset));
+        TextAsset motionEyeFile = (TextAsset)Resources.Load("images/live2d/" + way + "/anim/glaza_" + live2DModel.getParamFloat("GLAZA_otkr") + ".mtn", typeof(TextAsset));
         if (motionEyeFile != null)
         {
             motionEye = live2d.Live2DMotion.loadMotion(motionEyeFile.bytes);
@@ -154,8 +153,7 @@ public class CharacterRenderer : MonoBehaviour
             while (!HandManager.isFinished()) yield return null;
 
         // Загрузка анимации глаз и циклическое проигрывание
-        TextAsset motionEyeFile = null;
-        motionEyeFile = (TextAsset)Resources.Load("images/live2d/" + characterFolder + "/anim/glaza_" + live2DModel.getParamFloat("GLAZA_otkr") + ".mtn", typeof(TextAsset));
+        TextAsset motionEyeFile = (TextAsset)Resources.Load("images/live2d/" + characterFolder + "/anim/glaza_" + live2DModel.getParamFloat("GLAZA_otkr") + ".mtn", typeof(TextAsset));
         if (motionEyeFile != null)
         {
             motionEye = live2d.Live2DMotion.loadMotion(motionEyeFile.bytes);
