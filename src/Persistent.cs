@@ -13,7 +13,7 @@ public class Persistent : MonoBehaviour
         set
         {
             if (value >= 0 && value <= 3) _dayTime = value;
-            else _dayTime = 1;
+            else _dayTime = (int)DayTime.Day;
             PlayerPrefs.SetInt("dayTime", _dayTime);
             PlayerPrefs.Save();
         }

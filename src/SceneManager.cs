@@ -58,7 +58,7 @@ public class SplashScreen : MonoBehaviour
         if (PlayerPrefs.GetInt("autoMode", -1) == -1) PlayerPrefs.SetInt("autoMode", 0);
         if (PlayerPrefs.GetInt("showAchivments", -1) == -1) PlayerPrefs.SetInt("showAchivments", 1);
         if (PlayerPrefs.GetString("fontSize", "null") == "null") PlayerPrefs.SetString("fontSize", "large");
-        if (PlayerPrefs.GetInt("dayTime", -1) == -1) PlayerPrefs.SetInt("dayTime", 1);
+        if (PlayerPrefs.GetInt("dayTime", -1) == -1) PlayerPrefs.SetInt("dayTime", (int)DayTime.Day);
         if (PlayerPrefs.GetFloat("textSpeed", -1) == -1) PlayerPrefs.SetFloat("textSpeed", 0.015f);
         PlayerPrefs.Save();
 

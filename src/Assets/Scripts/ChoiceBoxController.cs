@@ -116,15 +116,15 @@ public class ChoiceBoxController : MonoBehaviour {
 	public void Reload(){
 		string path = "images/gui/choice_buttons/";
 		switch (Toolbox.Instance.persistent.dayTime) {
-			case 1:
+			case (int)DayTime.Day:
 				path += "day/";
 			break;
 
-			case 2:
+			case (int)DayTime.Sunset:
 				path += "sunset/";
 			break;
 
-			case 3:
+			case (int)DayTime.Night:
 				path += "night/";
 			break;
 		

@@ -326,17 +326,17 @@ public class DialogueBoxController : MonoBehaviour
             frame = "frame_nvl";
         switch (PlayerPrefs.GetInt("dayTime"))
         {
-            case 1:
+            case (int)DayTime.Day:
                 {
                     path += "/day/";
                     break;
                 }
-            case 2:
+            case (int)DayTime.Sunset:
                 {
                     path += "/sunset/";
                     break;
                 }
-            case 3:
+            case (int)DayTime.Night:
                 {
                     path += "/night/";
                     break;
@@ -473,17 +473,17 @@ public class DialogueBoxController : MonoBehaviour
         string path = "images/gui/dialogue_buttons/";
         switch (Singleton<Toolbox>.Instance.persistent.dayTime)
         {
-            case 1:
+            case (int)DayTime.Day:
                 {
                     path += "day/";
                     break;
                 }
-            case 2:
+            case (int)DayTime.Sunset:
                 {
                     path += "sunset/";
                     break;
                 }
-            case 3:
+            case (int)DayTime.Night:
                 {
                     path += "night/";  
                     break;

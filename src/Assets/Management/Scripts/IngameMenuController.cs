@@ -31,13 +31,13 @@ public class IngameMenuController : MonoBehaviour
         string path = "images/gui/ingame_menu/";
         switch (Singleton<Toolbox>.Instance.persistent.dayTime)
         {
-            case 1:
+            case (int)DayTime.Day:
                 path += "day/ingame_menu";
                 break;
-            case 2:
+            case (int)DayTime.Sunset:
                 path += "sunset/ingame_menu";
                 break;
-            case 3:
+            case (int)DayTime.Night:
                 path += "night/ingame_menu";
                 break;
             default:
